@@ -1,0 +1,4 @@
+public class BuildCurrent {
+  public BuildCurrent() {}
+  public static BuildPlatform platform = BuildPlatform.Android;
+}

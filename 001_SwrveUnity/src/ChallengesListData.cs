@@ -1,0 +1,6 @@
+[System.Serializable]
+public class ChallengesListData
+{
+    [RequireType( typeof( ChallengeEntry ) )]
+    public ManagedEntryRef[] entries;
+}

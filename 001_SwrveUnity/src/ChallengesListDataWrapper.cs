@@ -1,0 +1,10 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public class ChallengesListDataWrapper : ScriptableObject
+{
+	[HideInInspector]
+	public string path;
+	public ChallengesListData data;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public class DeckShopCategoryDataWrapper : ScriptableObject
+{
+	[HideInInspector]
+	public string path;
+	public DeckShopCategoryData data;
+}

@@ -1,0 +1,7 @@
+using System;
+
+[Serializable]
+public class EquippableItemData
+{
+    public EquippableItem[] entries;
+}

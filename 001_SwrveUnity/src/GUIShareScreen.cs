@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class GUIShareScreen : GUIScreenBase 
+{
+	public static GUIShareScreen instance 
+	{
+		get { return DisabledSingleton<GUIShareScreen>.instance; }
+	}
+}

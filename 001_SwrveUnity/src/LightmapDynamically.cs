@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[RequireComponent (typeof (MeshRenderer))]
+[RequireComponent (typeof (MeshFilter))]
+public class LightmapDynamically : MonoBehaviour
+{
+}

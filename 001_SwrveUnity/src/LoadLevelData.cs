@@ -1,0 +1,5 @@
+public class LoadLevelData
+{
+	public string linename;
+	public TrickLineDifficulty difficulty;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using System;
+
+[Serializable]
+public class ManufacturerDataWrapper : ScriptableObject
+{
+	[HideInInspector]
+	public string path;
+	public ManufacturerData data;
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class Skater : MonoBehaviour
+{
+    public Transform
+        root,
+        skaterDeck,
+        bailNode,
+        chest;
+}

@@ -1,0 +1,23 @@
+using UnityEngine;
+
+[System.Serializable]
+public partial class TextureScrolling : MonoBehaviour {
+	public TextureScrolling() {
+		scrollSpeed = 0.5f;
+	}
+
+	public virtual void Update() {
+        bool b = true;
+        var offset = Time.time * scrollSpeed % 1;
+		if (u == b && v == b) {
+            renderer.material.SetTextureOffset("_MainTex", new Vector2(offset, offset));
+        } else if (u == b) {
+            renderer.material.SetTextureOffset("_MainTex", new Vector2(offset, 0));
+        } else if (v == b) {
+            renderer.material.SetTextureOffset("_MainTex", new Vector2(0, offset));
+        }
+    }
+
+	public virtual void Main() {
+	}
+}
