@@ -125,7 +125,7 @@ public class ActiveInputData
                 result = true;
             }
         }
-        else if (this.inputData.dir == TrickInputDirection.Center)
+        else if (this.inputData.dir == TrickInputDirection.None)
         {
             if ((inputTime >= this.startTime && inputTime <= this.endTime && flag) || (inputTime >= num && inputTime <= this.endTime && GUIHudScreen.instance.AutoPlay))
             {

@@ -635,7 +635,7 @@ public class BitmapText
             {
                 natBoundsYVAlignOffset = -additionalLineLeadingForVOffset;
             }
-            else if (vAlign == TextVAlignment.Middle)
+            else if (vAlign == TextVAlignment.Center)
             {
                 natBoundsYVAlignOffset = -additionalLineLeadingForVOffset * 0.5f;
             }

@@ -105,7 +105,7 @@ public class BuildSetting : ManagedEntry
                 GeneratedPlugin.DebugLogError("fuseAPIKeyDebug is not set");
             }
             
-            return GeneratedBuildData.instance.type == BuildType.Release ? fuseAPIKeyRelease : fuseAPIKeyDebug;
+            return GeneratedBuildData.instance.type == BuildMode.release ? fuseAPIKeyRelease : fuseAPIKeyDebug;
         }
     }
     
@@ -123,7 +123,7 @@ public class BuildSetting : ManagedEntry
                 GeneratedPlugin.DebugLogError("debugLocalyticsID is not set");
             }
             
-            return GeneratedBuildData.instance.type == BuildType.Release ? localyticsID : debugLocalyticsID;
+            return GeneratedBuildData.instance.type == BuildMode.release ? localyticsID : debugLocalyticsID;
         }
     }
     
@@ -131,7 +131,7 @@ public class BuildSetting : ManagedEntry
     {
         get
         {
-            return GeneratedBuildData.instance.type == BuildType.Release ? releaseSwrveAppID : debugSwrveAppID;
+            return GeneratedBuildData.instance.type == BuildMode.release ? releaseSwrveAppID : debugSwrveAppID;
         }
     }
     
@@ -149,7 +149,7 @@ public class BuildSetting : ManagedEntry
                 GeneratedPlugin.DebugLogError("debugSwrveAppKey is not set");
             }
             
-            return GeneratedBuildData.instance.type == BuildType.Release ? releaseSwrveAppKey : debugSwrveAppKey;
+            return GeneratedBuildData.instance.type == BuildMode.release ? releaseSwrveAppKey : debugSwrveAppKey;
         }
     }
     

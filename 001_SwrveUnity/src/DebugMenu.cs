@@ -70,7 +70,7 @@ public class DebugMenu : MonoBehaviour
 
     public void Start()
     {
-        if (GeneratedBuildData.instance.type == GeneratedBuildData.BuildType.RELEASE) Destroy(gameObject);
+        if (GeneratedBuildData.instance.type == BuildMode.release) Destroy(gameObject);
     }
     
     public void Init()

@@ -271,7 +271,7 @@ public class GUIMapScreen : GUIScreenBase
 	{
 		GameManager.activeEvent = ProgressionManager.instance.GetNextEvent(this.curPage, GameManager.activeEventCategory);
 
-		if (GameManager.activeEvent != null && GeneratedBuildData.instance.type != BuildType.Release)
+		if (GameManager.activeEvent != null && GeneratedBuildData.instance.type != BuildMode.release)
 		{
 			// show useful debug info about the selected event
 			

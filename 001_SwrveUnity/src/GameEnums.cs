@@ -167,14 +167,6 @@ public enum RPGStatType
     NUM_STATS
 }
 
-internal enum RemoteSyncManagerState
-{
-    Downloading,
-    Ready,
-    Applied,
-    Error
-}
-
 public enum ScannerState
 {
     Idle,

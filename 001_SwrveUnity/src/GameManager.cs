@@ -222,7 +222,7 @@ public class GameManager : MonoBehaviour {
 		GameManager.useFisheye = _tuningData.Gameplay_SlowMo_useFisheye;
 		GameManager.useFOV = _tuningData.Gameplay_SlowMo_useFOV;
 
-		if (SystemIdentifier.instance.IsLowEndGraphicsDevice() || ((GeneratedBuildData.instance.type != BuildType.Production) && instance != null && instance.DEBUG_useLowEndFX)) {
+		if (SystemIdentifier.instance.IsLowEndGraphicsDevice() || ((GeneratedBuildData.instance.type != BuildMode.final) && instance != null && instance.DEBUG_useLowEndFX)) {
 			GameManager.useBloom = false;
 			GameManager.useFisheye = false;
 			GameManager.useFOV = true;
@@ -735,7 +735,7 @@ public class GameManager : MonoBehaviour {
 				if (MasterObject.initialized) {
 					if (ProgressionSpawner.instance == null || ProgressionSpawner.instance.finishedSpawning) {
 						AnalyticsManager.SessionStart();
-						if (DEBUG_giveLotsOfMoney && GeneratedBuildData.instance.type != BuildType.Production)
+						if (DEBUG_giveLotsOfMoney && GeneratedBuildData.instance.type != BuildMode.final)
 						{
 							InventoryManager.instance.baseCurrency += 10000;
 							InventoryManager.instance.premiumCurrency += 1000;
@@ -750,7 +750,7 @@ public class GameManager : MonoBehaviour {
 
 			case GameState.WaitingOnRemoteSync:
 				if (RemoteSyncManager.instance != null) {
-					if (RemoteSyncManager.instance.state != RemoteSyncState.AttemptingSync) {
+					if (RemoteSyncManager.instance.state != RemoteSyncManagerState.Downloading) {
 						nextState = GameState.StartupToMenu;
 					}
 				} else {
@@ -981,7 +981,7 @@ public class GameManager : MonoBehaviour {
 			LoadLineFromId(lineId);
 			SetupShellCameraAndCharacter();
 		} else if (!string.IsNullOrEmpty(debugLineName)) {
-			if (GeneratedBuildData.instance.type != BuildType.Production) {
+			if (GeneratedBuildData.instance.type != BuildMode.final) {
 				DEBUG_unlockAllLevels = true;
 			}
 

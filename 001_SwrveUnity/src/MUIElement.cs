@@ -47,7 +47,7 @@ public class MUIElement : Replaceable
 			}
 			if (flag)
 			{
-				if (soundType == MUISoundType.System)
+				if (soundType == MUISoundType.Default)
 				{
 					MUISounds.instance.PlayUISound(MUISounds.instance.uiSelect);
 				}
@@ -63,7 +63,7 @@ public class MUIElement : Replaceable
 			break;
 		}
 		case MUIEvent.NewMouseOver:
-			if (soundType == MUISoundType.System)
+			if (soundType == MUISoundType.Default)
 			{
 				MUISounds.instance.PlayUISound(MUISounds.instance.uiMouseOver);
 			}

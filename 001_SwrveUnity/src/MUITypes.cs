@@ -38,12 +38,6 @@ public enum MUIEvent
     PressAndHold
 }
 
-public enum MUIListDirection
-{
-    Vertical,
-    Horizontal
-}
-
 public enum MUISoundType
 {
     Default,

@@ -15,7 +15,7 @@ public class ProgressionRuleInfo
         if (entry.debug_complete &&
             GameManager.instance != null &&
             GameManager.instance.DEBUG_useDebugProgressionRules &&
-            GeneratedBuildData.instance.type != BuildType.Final)
+            GeneratedBuildData.instance.type != BuildMode.final)
         {
             isComplete = true;
         }

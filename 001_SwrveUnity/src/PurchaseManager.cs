@@ -106,7 +106,7 @@ public class PurchaseManager : MonoBehaviour
     {
       switch (GeneratedBuildData.instance.type)
       {
-        case BuildType.Prod:
+        case BuildMode.final:
           if (string.IsNullOrEmpty(MasterObject.build.receiptVerifierProd)) return null;
           else return MasterObject.build.receiptVerifierProd;
         default:
