@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 
 /*
@@ -37,8 +38,22 @@ public class MasterObject : MonoBehaviour
 		DontDestroyOnLoad(gameObject);
 	}
 
+	/*
+	================
+	Start
+	Readies every Saveable: Init, then AddDefaults, then the saved values are loaded into them.
+	================
+	*/
 	void Start()
 	{
+		List<Saveable> saveables = Saveable.All();
+		foreach (Saveable saveable in saveables)
+			saveable.Init();
+
+		foreach (Saveable saveable in saveables)
+			saveable.AddDefaults();
+
+		SaveDataInterface.Load();
 		initialized = true;
 	}
 }
