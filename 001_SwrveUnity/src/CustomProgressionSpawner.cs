@@ -64,7 +64,7 @@ public class CustomProgressionSpawner : ProgressionSpawner
             }
             i++;
         }
-        yield return StartCoroutine(this.BaseSpawnProgression());
+        yield return StartCoroutine(base.SpawnProgression());
     }
     
     private void OnApplicationQuit()

@@ -295,7 +295,7 @@ public class CustomizableDebugMenu : DebugMenu
         }
         else
         {
-            DialogManager.instance.DoOneButtonDialog("You can only debug-load a level from the main menu.", "LOAD ERROR");
+            DialogManager.instance.DoOneButtonDialog("You can only debug-load a level from the main menu.", "LOAD ERROR", null);
         }
     }
     

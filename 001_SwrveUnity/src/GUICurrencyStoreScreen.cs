@@ -22,7 +22,7 @@ public class GUICurrencyStoreScreen : GUIScreenBase
 		this.button_cash.SetClickCallback((MUIElement elem) => GUIManager.ChangeScreen(GUICashStoreScreen.instance));
 		this.button_gold.SetClickCallback((MUIElement elem) => GUIManager.ChangeScreen(GUIGoldStoreScreen.instance));
 		this.button_scan.SetClickCallback(this.ScanClicked);
-		this.button_website.SetClickCallback((MUIElement elem) => URLOpener.OpenURL(GameManager.tuningData.URL_GarviVelScanInfoPage));
+		this.button_website.SetClickCallback((MUIElement elem) => URLOpener.OpenURL(GameManager.tuningData.URL_GarviVelScanInfoPage, true));
 		return;
 	}
 

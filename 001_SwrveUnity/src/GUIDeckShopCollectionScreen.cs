@@ -249,7 +249,7 @@ public class GUIDeckShopCollectionScreen : GUIScreenBase
 			}
 			Pool.Destroy(this.list.GetDynamicElement(i));
 		}
-		this.list.Clear(preservePage: false);
+		this.list.Clear(false);
 
 		bool unlocked = false;
 		bool notAvaialable = false;
@@ -276,7 +276,7 @@ public class GUIDeckShopCollectionScreen : GUIScreenBase
 			ListEntryData.RefreshEntries(this.list);
 
 			this.StartCoroutine(this.CheckCollectionCompletion());
-			this.list.SetPage(0, animate: false);
+			this.list.SetPage(0, false);
 			this.list.SetPage(GUIDeckShopCollectionScreen.curPage, true);
 		}
 		else
@@ -320,7 +320,7 @@ public class GUIDeckShopCollectionScreen : GUIScreenBase
 				ChallengeManager.instance.SetScore(1356770348, 1);
 
 				// NOTE: This should be before the reward to keep this preserved during the skateboard delivery.
-				InventoryManager.instance.AddItems(entry.id);
+				InventoryManager.instance.AddItems(entry.id, 1);
 
 				if (RPGManager.GetCollectionBonus(entry.bonus) == (entry.bonus_level - 1))
 				{

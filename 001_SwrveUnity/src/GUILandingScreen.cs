@@ -47,7 +47,7 @@ public class GUILandingScreen : GUIScreenBase {
     }
     private void UndergroundClicked(MUIElement elem)
     {
-        URLOpener.OpenURL(GameManager.tuningData.URL_TechDeckHomePage, true);
+        URLOpener.OpenURL(GameManager.tuningData.URL_GarviVelHomePage, true);
         AnalyticsManager.GlobalEvent("WebsiteClicked.LandingScreen");
 		Analytics.FuseEvent("External Link Clicked", "Brand Website", "Landing Page");
     }

@@ -48,7 +48,7 @@ public class GUILoadingScreen : GUIScreenBase {
         // sets isActive.
         return !this.isActive;
     }
-    public void ActivateWhiteFade(bool on, float time, bool isLoadingScreen)
+    public void ActivateWhiteFade(bool on, float time, bool isLoadingScreen = false)
     {
         this.ActivateFade(Color.white, on, time, isLoadingScreen);
     }

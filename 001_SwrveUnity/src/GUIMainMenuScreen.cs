@@ -327,7 +327,7 @@ public class GUIMainMenuScreen : GUIScreenBase
 					var manu = JsonManager.GetItem<ManufacturerEntry>(collectionEntry.manufacturer);
 
 					string manuName = manu.displayName;
-					string collectionName = collectionEntry.name;
+					string collectionName = Util.GetLocalizedString(collectionEntry.name);
 					int price = GameManager.instance.GetCollectionPrice(collectionEntry);
 
 					int newPrice = Mathf.RoundToInt(price*(1f - GameManager.tuningData.Reward_ForBoardSetDiscount));

@@ -25,13 +25,13 @@ public class GUIOptionsScreen : GUIScreenBase
 	
 	private void PrivacyPolicyClicked(MUIElement elem)
 	{
-		URLOpener.OpenURL(GameManager.tuningData.URL_TechDeckPrivacyPolicy, true,
+		URLOpener.OpenURL(GameManager.tuningData.URL_GarviVelPrivacyPolicy, true,
 			"PrivacyPolicy/index_noimages.html", string.Empty);
 	}
 	
 	private void CustomerSupportClicked(MUIElement elem)
 	{
-		URLOpener.OpenURL(GameManager.tuningData.URL_TechDeckCustomerSupport, true);
+		URLOpener.OpenURL(GameManager.tuningData.URL_GarviVelCustomerSupport, true);
 	}
 	
 	public override void OnScreenEnabled(bool on)

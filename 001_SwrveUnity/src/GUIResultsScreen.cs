@@ -636,7 +636,7 @@ public class GUIResultsScreen : GUIScreenBase
 		Transform newChild = (Pool.Instantiate(prefab, prefab.position, prefab.rotation));
 		SetHeadingAndDetails(newChild, heading, details);
 		list.AddListElement(newChild.gameObject);
-		list.ScrollList();
+		list.ScrollList(false);
 		headings.Add(newChild);
 		return newChild;
 	}

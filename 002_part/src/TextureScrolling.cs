@@ -10,11 +10,11 @@ public partial class TextureScrolling : MonoBehaviour {
         bool b = true;
         var offset = Time.time * scrollSpeed % 1;
 		if (u == b && v == b) {
-            renderer.material.SetTextureOffset("_MainTex", new Vector2(offset, offset));
+            GetComponent<Renderer>().material.SetTextureOffset("_MainTex", new Vector2(offset, offset));
         } else if (u == b) {
-            renderer.material.SetTextureOffset("_MainTex", new Vector2(offset, 0));
+            GetComponent<Renderer>().material.SetTextureOffset("_MainTex", new Vector2(offset, 0));
         } else if (v == b) {
-            renderer.material.SetTextureOffset("_MainTex", new Vector2(0, offset));
+            GetComponent<Renderer>().material.SetTextureOffset("_MainTex", new Vector2(0, offset));
         }
     }
 

@@ -21,7 +21,7 @@ namespace UnityEngine
 		float startedAt = -1f;
 		float pausedFor;
 		public AudioClip clip;
-		public float volume = 1f, pitch = 1f, pan, panLevel = 1f, spread, dopplerLevel = 1f, minDistance = 1f, maxDistance = 500f, priority = 128;
+		public float volume = 1f, pitch = 1f, pan, panStereo, panLevel = 1f, spread, dopplerLevel = 1f, minDistance = 1f, maxDistance = 500f, priority = 128;
 		public bool loop, mute, playOnAwake = true, bypassEffects, bypassListenerEffects, bypassReverbZones, ignoreListenerVolume, ignoreListenerPause;
 		public AudioRolloffMode rolloffMode;
 		public AudioVelocityUpdateMode velocityUpdateMode;

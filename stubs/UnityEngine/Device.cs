@@ -273,6 +273,8 @@ namespace UnityEngine
 		public static AsyncOperation LoadLevelAdditiveAsync(int index) { return Engine.RequestLoad(index, null, true); }
 		public static AsyncOperation LoadLevelAdditiveAsync(string name) { return Engine.RequestLoad(-1, name, true); }
 		public static void CaptureScreenshot(string filename) { }
+		public static float GetStreamProgressForLevel(int level) { return 1f; }
+		public static float GetStreamProgressForLevel(string level) { return 1f; }
 		public static bool CanStreamedLevelBeLoaded(int level) { return true; }
 		public static bool CanStreamedLevelBeLoaded(string level) { return true; }
 		public static void ExternalCall(string functionName, params object[] args) { }

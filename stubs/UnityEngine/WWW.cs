@@ -34,9 +34,10 @@ namespace UnityEngine
 		public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
 		public ThreadPriority threadPriority;
 
-		public WWW(string url) : this(url, (byte[])null, null) { }
+		public WWW(string url) : this(url, (byte[])null, (Dictionary<string, string>)null) { }
 		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
+		public WWW(string url, byte[] postData) : this(url, postData, (Dictionary<string, string>)null) { }
+		public WWW(string url, byte[] postData, System.Collections.Hashtable headers) : this(url, postData, headers.Cast<System.Collections.DictionaryEntry>().ToDictionary(e => e.Key.ToString(), e => e.Value.ToString())) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers) : this(url, postData, headers, null) { }
 		WWW(string url, byte[] postData, Dictionary<string, string> headers, string cacheFile) { this.url = url; task = Fetch(url, postData, headers, cacheFile); }
 		internal WWW(string url, Task<byte[]> task) { this.url = url; this.task = task; }
@@ -199,6 +200,7 @@ namespace UnityEngine
 		public T LoadAsset<T>(string name) where T : Object { return (T)Load(name, typeof(T)); }
 		public Object LoadAsset(string name, Type type) { return Load(name, type); }
 		public Object LoadAsset(string name) { return Load(name); }
+		public Object[] LoadAllAssets() { return LoadAll(); }
 		public Object[] LoadAll() { return assets.Properties().Select(p => Load(p.Name)).ToArray(); }
 		public Object[] LoadAll(Type type) { return LoadAll().Where(type.IsInstanceOfType).ToArray(); }
 		public string[] GetAllAssetNames() { return assets.Properties().Select(p => p.Name).ToArray(); }
