@@ -54,6 +54,47 @@ public class GUIBoardScanScreen : GUIScreenBase
         ChallengeManager.instance.SetScore(1462937716, 1);
     }
 
+    /// <summary>
+    /// The camera recognised a board. Buying a board, it must be that board; scanning for gold, any
+    /// board that can be scanned. A match starts BoardFound, anything else shows the bad match.
+    /// </summary>
+    public void FoundBoard(TargetFinder.TargetSearchResult result)
+    {
+        bool match;
+        if (isGoldScanner)
+        {
+            match = false;
+            System.Collections.Generic.Dictionary<int, ManagedEntry> boards;
+            if (JsonManager.ManagedEntriesDictionary.TryGetValue(typeof(EquippableEntry), out boards))
+            {
+                foreach (ManagedEntry entry in boards.Values)
+                {
+                    EquippableEntry board = (EquippableEntry)entry;
+                    if (board.canScanWithCamera && board.scanMatchName == result.TargetName)
+                        match = true;
+                }
+            }
+            if (match)
+                GUICurrencyStoreScreen.scannedBoardId = result.TargetName;
+        }
+        else
+        {
+            EquippableEntry board = GUIBoardPurchaseScreen.instance.boardEntry;
+            match = board != null && board.scanMatchName == result.TargetName;
+        }
+
+        if (match)
+        {
+            StartCoroutine(BoardFound());
+        }
+        else
+        {
+            screen_scanning.SetActive(value: false);
+            screen_goodMatch.SetActive(value: false);
+            screen_badMatch.SetActive(value: true);
+        }
+    }
+
     public void EnableGoldScanner()
     {
         isGoldScanner = true;

@@ -1,0 +1,224 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+/*
+================
+GUIHudScreen
+The HUD of a run. SetupInputs makes an ActiveInputData for each input of GameManager's active trick
+line; Update moves the run's clock and judges the player's taps (GameInputManager) against each
+input's windows: early, good or perfect inside the window, bad outside any window, missed when its
+window passes untouched. Each judged input adds its share of the event's maximum score to
+GameManager; enough bad or missed inputs bail the run.
+================
+*/
+public class GUIHudScreen : GUIScreenBase
+{
+	public MUIImage image_opponent;
+	public BitmapTextRenderer text_score;
+	public MUIButton button_autoplay;
+	public TrailRenderer boardTrail;
+
+	public bool AutoPlay = false;
+	public bool bailed = false;
+	public bool bailedDueToBadClick = false;
+	public bool isDoingStandardTutorial = false;
+	public bool isDoingOptionalTutorial = false;
+	public bool isDoingLongTutorial = false;
+	public bool isDoingComboTutorial = false;
+	public bool isDoingCashTutorial = false;
+	public bool isDoingBailTutorial = false;
+
+	internal List<ActiveInputData> activeInputs = new List<ActiveInputData>();
+	internal float runTime = 0.0f;
+	private float pointsPerInput = 0.0f;
+
+	public static GUIHudScreen instance
+	{
+		get { return DisabledSingleton<GUIHudScreen>.instance; }
+	}
+
+	#region input kinds
+
+	public static bool IsValidUserInput(TrickInputType type)
+	{
+		switch (type)
+		{
+			case TrickInputType.Standard:
+			case TrickInputType.Standard_Optional:
+			case TrickInputType.Bonus_Cash:
+			case TrickInputType.Bonus_Random:
+			case TrickInputType.Long_Hold:
+			case TrickInputType.Rapid_Tap:
+			case TrickInputType.Directional_Swipe:
+			case TrickInputType.DisableBails:
+				return true;
+			default:
+				return false;
+		}
+	}
+
+	public static bool IsHoldInput(TrickInputType type)
+	{
+		return type == TrickInputType.Long_Hold;
+	}
+
+	public static bool IsTapInput(TrickInputType type)
+	{
+		return IsValidUserInput(type) && !IsHoldInput(type) && type != TrickInputType.Directional_Swipe;
+	}
+
+	// Inputs whose reward depends on how well they are timed.
+	public static bool IsVariableRewardInput(TrickInputType type)
+	{
+		return IsValidUserInput(type) && type != TrickInputType.Rapid_Tap;
+	}
+
+	#endregion
+
+	public override void OnScreenEnabled(bool enabled)
+	{
+		if (button_autoplay != null)
+			button_autoplay.SetClickCallback(AutoPlayClicked);
+	}
+
+	public void AutoPlayClicked(MUIElement element)
+	{
+		AutoPlay = !AutoPlay;
+	}
+
+	public void SetScore(int score)
+	{
+		if (text_score != null)
+			text_score.SetText(score.ToString("N0"));
+	}
+
+	public void ToggleBoardTrailRenderer(bool on)
+	{
+		if (boardTrail != null)
+			boardTrail.enabled = on;
+	}
+
+	public void Reset()
+	{
+		activeInputs.Clear();
+		runTime = 0.0f;
+		bailed = false;
+		bailedDueToBadClick = false;
+		SetScore(0);
+	}
+
+	/*
+	================
+	SetupInputs
+	One ActiveInputData for each of the active trick line's inputs that the player plays.
+	================
+	*/
+	public void SetupInputs()
+	{
+		Reset();
+		TrickLine line = GameManager.activeTrickLine;
+		if (line == null)
+			return;
+
+		foreach (TrickLineInputData input in line.inputs)
+		{
+			if (input.trickInput == null)
+				input.trickInput = JsonManager.GetItem<TrickInput>(input.input);
+			if (input.trickInput == null || !IsValidUserInput(input.trickInput.inputType))
+				continue;
+
+			input.dir = input.trickInput.direction == TrickInputDirection.Random_Direction ? (TrickInputDirection)Random.Range(1, 5) : input.trickInput.direction;
+			activeInputs.Add(new ActiveInputData(input.trickInput.prefab == null ? null : AssetManager.GetAsset<Transform>(input.trickInput.prefab, false), input));
+		}
+
+		float maxScore = GameManager.activeEvent != null ? GameManager.activeEvent.maxScore : 0.0f;
+		pointsPerInput = activeInputs.Count == 0 ? 0.0f : maxScore / activeInputs.Count;
+	}
+
+	void Update()
+	{
+		if (bailed || activeInputs.Count == 0)
+			return;
+
+		runTime += Time.deltaTime;
+		bool tapped = GameInputManager.instance != null && GameInputManager.instance.IsInput(GameInputFlags.Tap_Down);
+		bool judgedTap = false;
+
+		foreach (ActiveInputData input in activeInputs)
+		{
+			if (input.isDone)
+				continue;
+
+			if ((tapped || AutoPlay) && !judgedTap && input.IsGoodInput(runTime))
+			{
+				Judge(input, runTime);
+				judgedTap = true;
+			}
+			else if (runTime > input.endTime)
+			{
+				input.isDone = true;
+				GameManager.instance.missedInputs++;
+				GameManager.instance.streak = 0;
+				CountBad(false);
+			}
+		}
+
+		if (tapped && !judgedTap)
+		{
+			GameManager.instance.badInputs++;
+			CountBad(true);
+		}
+	}
+
+	/*
+	================
+	Judge
+	Early inputs earn the early penalty, good ones grow from Input_AnalogScoreStartPct to all of the
+	points across the good window, perfect ones earn everything and the perfect multiplier.
+	================
+	*/
+	private void Judge(ActiveInputData input, float inputTime)
+	{
+		TuningData tuning = GameManager.tuningData;
+		GameManager gm = GameManager.instance;
+		input.isDone = true;
+		float quality;
+
+		if (IsVariableRewardInput(input.inputData.trickInput.inputType) && inputTime < input.variableTime_Early)
+		{
+			quality = tuning.Input_AnalogScoreStartPct * tuning.Input_EarlyInputPenalty;
+			gm.earlyInputs++;
+			gm.streak = 0;
+		}
+		else if (IsVariableRewardInput(input.inputData.trickInput.inputType) && inputTime < input.variableTime_Good)
+		{
+			float t = Mathf.InverseLerp(input.variableTime_Early, input.variableTime_Good, inputTime);
+			quality = Mathf.Lerp(tuning.Input_AnalogScoreStartPct, 1.0f, t);
+			gm.goodInputs++;
+			gm.streak = 0;
+		}
+		else
+		{
+			quality = tuning.Reward_PerfectInputMultiplier;
+			gm.perfectInputs++;
+			gm.streak++;
+		}
+
+		if (input.inputData.trickInput.inputType == TrickInputType.Bonus_Cash)
+		{
+			gm.cashInputs++;
+			quality *= tuning.Reward_CashInputMultiplier;
+		}
+
+		gm.AddScore(pointsPerInput * quality * RPGManager.GetCollectionBonusValue(CollectionBonus.BonusScore));
+	}
+
+	private void CountBad(bool badClick)
+	{
+		if (isDoingBailTutorial || GameManager.instance.badInputs + GameManager.instance.missedInputs < GameManager.tuningData.Input_NumBadInputsBeforeBail)
+			return;
+
+		bailed = true;
+		bailedDueToBadClick = badClick;
+	}
+}
