@@ -10,6 +10,9 @@ public static class GameHost
 	public static void Start(string dataPath)
 	{
 		Engine.Reset();
+		JsonManager.Clear();
+		SaveDataInterface.Clear();
+		MasterObject.initialized = false;
 		Application.persistentDataPath = dataPath;
 		Screen.SetResolution(1280, 720, true);
 		RegisterScenes();
@@ -19,7 +22,31 @@ public static class GameHost
 
 	static void RegisterScenes()
 	{
-		Engine.RegisterScene(0, "Preloader", null);
+		Engine.RegisterScene(0, "Preloader", BuildPreloader);
+	}
+
+	// The first scene: the boot root with the game's saved systems, and the splash screens.
+	static void BuildPreloader()
+	{
+		GameObject master = new GameObject("MasterObject");
+		master.AddComponent<MasterObject>();
+		foreach (Type system in new[] { typeof(SystemIdentifier), typeof(RPGManager), typeof(DayCounter) })
+			new GameObject(system.Name, system).transform.parent = master.transform;
+
+		GameObject preloader = new GameObject("Preloader");
+		preloader.SetActive(false);
+		Preloader p = preloader.AddComponent<Preloader>();
+		p.firstSplash = BlankImage("FirstSplash", preloader.transform);
+		p.secondSplash = BlankImage("SecondSplash", preloader.transform);
+		preloader.SetActive(true);
+	}
+
+	// A splash image with no art (the art is not part of the scripts).
+	static MUIImage BlankImage(string name, Transform parent)
+	{
+		GameObject go = new GameObject(name);
+		go.transform.parent = parent;
+		return go.AddComponent<MUIImage>();
 	}
 
 	public static void RunFrames(int count)

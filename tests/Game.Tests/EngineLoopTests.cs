@@ -4,31 +4,20 @@ using Xunit;
 public class EngineLoopTests
 {
 	[Fact]
-	public void HostFrameLoopDrivesTheGamesBehaviours()
+	public void HostStartRunsThePreloaderSceneThroughTheFrameLoop()
 	{
 		GameHost.Start(TestData.NewFolder());
-		GameObject camera = new GameObject("Camera", typeof(Camera)) { tag = "MainCamera" };
-		GameObject lamp = new GameObject("Lamp");
-		lamp.AddComponent<Light>().intensity = 2f;
-		lamp.AddComponent<LightDiminisher>();
-		lamp.transform.position = new Vector3(0, 0, 25);
-
-		GameObject sparks = new GameObject("Sparks", typeof(ParticleEmitter));
-		sparks.SetActive(false);
-		sparks.AddComponent<DelayedEmitterStart>().delay = 0.5f;
-		sparks.SetActive(true);
-		Assert.False(sparks.GetComponent<ParticleEmitter>().emit);
-
-		GameHost.RunFrames(1);
-		// Halfway between the fade distances (10 and 40): half the intensity read in Start.
-		Assert.Equal(1f, lamp.GetComponent<Light>().intensity, 3);
-		camera.transform.position = new Vector3(0, 0, -30);
-		GameHost.RunFrames(1);
-		Assert.False(lamp.GetComponent<Light>().enabled);
+		Preloader preloader = Preloader.instance;
+		Assert.True(preloader.firstSplash.gameObject.activeSelf);
 
 		GameHost.RunFrames(10);
-		Assert.False(sparks.GetComponent<ParticleEmitter>().emit);
-		GameHost.RunFrames(10);
-		Assert.True(sparks.GetComponent<ParticleEmitter>().emit);
+
+		// Start made the remote sync manager (Awake, Start), whose download coroutine has given up
+		// on the empty address; Update faded the splash out and loaded the next scene.
+		Assert.Equal(RemoteSyncManagerState.Error, RemoteSyncManager.instance.state);
+		Assert.False(preloader.firstSplash.gameObject.activeSelf);
+		Assert.Equal(1, Application.loadedLevel);
+		Assert.True(preloader != null);
+		Assert.True(MasterObject.initialized);
 	}
 }
