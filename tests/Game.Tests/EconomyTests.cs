@@ -1,0 +1,78 @@
+using Xunit;
+
+public class EconomyTests
+{
+	[Fact]
+	public void BuyingWithCashSucceedsOrIsRefusedForTooLittle()
+	{
+		GameHost.Start(TestData.NewFolder());
+		GameHost.RunFrames(1);
+		int board = Util.ReferenceToUint("second_board");
+		Assert.Equal(500, InventoryManager.instance.baseCurrency);
+
+		Assert.True(InventoryManager.instance.AttemptPurchase(300, 0, board));
+		Assert.Equal(200, InventoryManager.instance.baseCurrency);
+		Assert.Equal(1, InventoryManager.instance.GetItemCount(board));
+
+		Assert.False(InventoryManager.instance.AttemptPurchase(300, 0, board));
+		Assert.Equal(200, InventoryManager.instance.baseCurrency);
+		Assert.Equal(1, InventoryManager.instance.GetItemCount(board));
+	}
+
+	[Fact]
+	public void EquippedBoardIsKeptAcrossARestart()
+	{
+		string folder = TestData.NewFolder();
+		GameHost.Start(folder);
+		GameHost.RunFrames(1);
+		int board = Util.ReferenceToUint("second_board");
+		Assert.Equal(Util.ReferenceToUint("default_board"), EquipmentManager.instance.GetSlot(GameManager.slot_Board));
+
+		EquipmentManager.instance.SetSlot(GameManager.slot_Board, board);
+		SaveDataInterface.Save();
+		GameHost.Start(folder);
+		GameHost.RunFrames(1);
+
+		Assert.Equal(board, EquipmentManager.instance.GetSlot(GameManager.slot_Board));
+	}
+
+	[Fact]
+	public void XPPastALevelThresholdRaisesTheLevel()
+	{
+		GameHost.Start(TestData.NewFolder());
+		GameHost.RunFrames(1);
+		int levelUps = 0;
+		System.Action counter = () => levelUps++;
+		RPGManager.LevelUpdatedEvent += counter;
+		try
+		{
+			RPGManager.xp = RPGManager.ConvertLevelToXP(2) - 1;
+			Assert.Equal(1, RPGManager.level);
+			Assert.Equal(0, levelUps);
+			RPGManager.xp += 1;
+			Assert.Equal(2, RPGManager.level);
+			Assert.Equal(1, levelUps);
+		}
+		finally
+		{
+			RPGManager.LevelUpdatedEvent -= counter;
+		}
+	}
+
+	[Fact]
+	public void SpentEnergyRefillsWhenItsTimerRunsOut()
+	{
+		GameHost.Start(TestData.NewFolder());
+		GameHost.RunFrames(1);
+		int max = GameManager.tuningData.Tuning_MaxEnergy;
+		Assert.Equal(max, RPGManager.energy);
+
+		RPGManager.energy -= 2;
+		RPGManager.energyTimer = 1.0f;
+		GameHost.RunFrames(20);
+		Assert.Equal(max - 2, RPGManager.energy);
+		GameHost.RunFrames(15);
+		Assert.Equal(max - 1, RPGManager.energy);
+		Assert.True(RPGManager.energyTimer > GameManager.tuningData.Time_ToRegen1Energy - 2);
+	}
+}
