@@ -76,3 +76,37 @@ public class EconomyTests
 		Assert.True(RPGManager.energyTimer > GameManager.tuningData.Time_ToRegen1Energy - 2);
 	}
 }
+
+public class ChallengeTests
+{
+	[Fact]
+	public void ChallengeReachingItsRequiredScoreFiresCompletion()
+	{
+		GameHost.Start(TestData.NewFolder());
+		GameHost.RunFrames(1);
+		int challenge = Util.ReferenceToUint("chlg_three_runs");
+		var completed = new System.Collections.Generic.List<int>();
+		var updated = new System.Collections.Generic.List<int>();
+		ChallengeManager.ChallengeCompleted onCompleted = entry => completed.Add(entry.id);
+		ChallengeManager.ChallengeUpdated onUpdated = (entry, score) => updated.Add(score);
+		ChallengeManager.challengeCompleted += onCompleted;
+		ChallengeManager.challengeUpdated += onUpdated;
+		try
+		{
+			ChallengeManager.instance.AddScore(challenge, 2);
+			Assert.Equal(new[] { 2 }, updated);
+			Assert.Empty(completed);
+			Assert.False(ChallengeManager.instance.IsComplete(challenge));
+
+			ChallengeManager.instance.AddScore(challenge, 5);
+			Assert.Equal(new[] { challenge }, completed);
+			Assert.True(ChallengeManager.instance.IsComplete(challenge));
+			Assert.Equal(3, ChallengeManager.instance.GetScore(challenge));
+		}
+		finally
+		{
+			ChallengeManager.challengeCompleted -= onCompleted;
+			ChallengeManager.challengeUpdated -= onUpdated;
+		}
+	}
+}
