@@ -34,10 +34,11 @@ namespace UnityEngine
 			time += deltaTime;
 		}
 
+		// frameCount goes on counting: the game's static state outlives a reset in the same process
+		// and remembers frame numbers.
 		internal static void Reset()
 		{
 			time = deltaTime = unscaledTime = unscaledDeltaTime = 0f;
-			frameCount = 0;
 			timeScale = 1f;
 		}
 	}
@@ -101,7 +102,8 @@ namespace UnityEngine
 		static readonly HashSet<KeyCode> keys = new HashSet<KeyCode>(), frameKeys = new HashSet<KeyCode>(), prevKeys = new HashSet<KeyCode>();
 		static readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 		static Touch[] touchList = new Touch[0];
-		public static bool multiTouchEnabled = true;
+		// The desktop player has a mouse and no touch screen.
+		public static bool multiTouchEnabled = false;
 		public static bool simulateMouseWithTouches = true;
 		public static bool imeIsSelected;
 		public static string compositionString = "";
