@@ -48,4 +48,69 @@ public class UITests
 		Click(new Vector3(Screen.width / 2, Screen.height / 2, 0));
 		Assert.Equal(1, clicks);
 	}
+
+	class TestScreen : GUIScreenBase
+	{
+		public bool keepOnBack;
+		public override bool HandleBackButtonClick() { return keepOnBack; }
+	}
+
+	static TestScreen MakeScreen(string name)
+	{
+		GameObject go = new GameObject(name);
+		go.SetActive(false);
+		return go.AddComponent<TestScreen>();
+	}
+
+	[Fact]
+	public void BackButtonReturnsToThePreviousScreenUnlessTheScreenKeepsIt()
+	{
+		Boot();
+		TestScreen a = MakeScreen("A"), b = MakeScreen("B");
+
+		GUIManager.ChangeScreen(a);
+		GUIManager.ChangeScreen(b, true, true);
+		Assert.False(a.gameObject.activeSelf);
+		Assert.True(b.gameObject.activeSelf);
+		Assert.True(GUIManager.CanGoBack());
+
+		b.keepOnBack = true;
+		GUIManager.BackButtonClicked();
+		Assert.True(b.gameObject.activeSelf);
+
+		b.keepOnBack = false;
+		GUIManager.BackButtonClicked();
+		Assert.False(b.gameObject.activeSelf);
+		Assert.True(a.gameObject.activeSelf);
+		Assert.False(GUIManager.CanGoBack());
+	}
+
+	[Fact]
+	public void TwoButtonDialogCallsTheCallbackOfTheButtonClicked()
+	{
+		Boot();
+		GameObject prefab = new GameObject("TwoButtonDialog");
+		prefab.SetActive(false);
+		foreach (var key in new[] { "ok_button", "cancel_button" })
+		{
+			MUIButton b = PlaceButton(key, new Vector3(key == "ok_button" ? -1.5f : 1.5f, 0, 0));
+			b.replacementKey = key;
+			b.transform.parent = prefab.transform;
+		}
+		GameObject managers = new GameObject("Dialogs");
+		managers.SetActive(false);
+		managers.AddComponent<DialogManager>().TwoButtonDialogPrefab = prefab.transform;
+		managers.SetActive(true);
+		GameHost.RunFrames(1);
+
+		string answer = null;
+		DialogManager.instance.DoTwoButtonDialog("message", "title", e => answer = "ok", "OK", e => answer = "cancel", "Cancel");
+		GameHost.RunFrames(1);
+		Assert.True(DialogManager.instance.IsDialogActive());
+
+		Vector3 cancel = MUISystem.instance.camera.WorldToScreenPoint(new Vector3(1.5f, 0, 0));
+		Click(cancel);
+		Assert.Equal("cancel", answer);
+		Assert.False(DialogManager.instance.IsDialogActive());
+	}
 }
