@@ -88,7 +88,10 @@ public class BitmapTextRenderer : Replaceable
 		bitmapText.AllowWordWrap = wordWrap;
 		bitmapText.scaleX = worldScale.x / font.fontSize;
 		bitmapText.scaleY = worldScale.y / font.fontSize;
-		bitmapText.UpdateMeshBuffers(text, 0.0f, 0.0f);
+		TextStyle defaultStyle = new TextStyle();
+		defaultStyle.color = new float[] { color.r * 255.0f, color.g * 255.0f, color.b * 255.0f };
+		bitmapText.styles = BitmapText.ParseFormatting(text, defaultStyle);
+		bitmapText.UpdateMeshBuffers(BitmapText.RemoveFormatting(text), 0.0f, 0.0f);
 
 		MeshFilter filter = GetComponent<MeshFilter>();
 		if (filter == null)

@@ -114,3 +114,27 @@ public class UITests
 		Assert.False(DialogManager.instance.IsDialogActive());
 	}
 }
+
+public class BitmapTextTests
+{
+	[Fact]
+	public void SetTextLaysOutGlyphsColouredByTheirTags()
+	{
+		GameHost.Start(TestData.NewFolder());
+		GameHost.RunFrames(10);
+		GameObject go = new GameObject("Label");
+		BitmapTextRenderer label = go.AddComponent<BitmapTextRenderer>();
+		label.fontStyle = "Default";
+		GameHost.RunFrames(1);
+
+		label.SetText("ab<#FF0000>cd<#>e");
+
+		Mesh mesh = go.GetComponent<MeshFilter>().sharedMesh;
+		Assert.Equal(5 * 4, mesh.vertices.Length);
+		Assert.Equal(Color.white, mesh.colors[0]);
+		Assert.Equal(Color.red, mesh.colors[2 * 4]);
+		Assert.Equal(Color.red, mesh.colors[3 * 4 + 3]);
+		Assert.Equal(Color.white, mesh.colors[4 * 4]);
+		Assert.True(mesh.vertices[4].x > mesh.vertices[0].x);
+	}
+}
