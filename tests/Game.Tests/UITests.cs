@@ -138,3 +138,45 @@ public class BitmapTextTests
 		Assert.True(mesh.vertices[4].x > mesh.vertices[0].x);
 	}
 }
+
+public class ListTests
+{
+	[Fact]
+	public void DraggingAListScrollsItsContent()
+	{
+		GameHost.Start(TestData.NewFolder());
+		GameHost.RunFrames(10);
+		MUISystem.instance.transform.position = new Vector3(0, 0, -10);
+		GameObject go = new GameObject("List");
+		go.SetActive(false);
+		go.layer = LayerMask.NameToLayer("Hud");
+		MUIList list = go.AddComponent<MUIList>();
+		list.scrollDirection = MUIListDirection.Vertical;
+		list.width = 4f;
+		list.height = 2f;
+		go.SetActive(true);
+		GameHost.RunFrames(1);
+		GameObject first = null;
+		for (int i = 0; i < 6; i++)
+		{
+			GameObject item = new GameObject("Item" + i);
+			item.AddComponent<BoxCollider>().size = new Vector3(4, 1, 0);
+			list.AddListElement(item);
+			first = first ?? item;
+		}
+		GameHost.RunFrames(2);
+		float before = first.transform.position.y;
+
+		Vector3 centre = new Vector3(Screen.width / 2, Screen.height / 2, 0);
+		Input.SetMousePosition(centre);
+		GameHost.RunFrames(1);
+		Input.SetMouseButton(0, true);
+		for (int i = 1; i <= 10; i++)
+		{
+			Input.SetMousePosition(centre + new Vector3(0, i * 10, 0));
+			GameHost.RunFrames(1);
+		}
+
+		Assert.True(first.transform.position.y > before + 0.3f);
+	}
+}
