@@ -30,7 +30,7 @@ public static class GameHost
 	{
 		GameObject master = new GameObject("MasterObject");
 		master.AddComponent<MasterObject>();
-		foreach (Type system in new[] { typeof(SystemIdentifier), typeof(AnalyticsManager), typeof(EquipmentManager), typeof(SimpleInventoryManager), typeof(ChallengeManager), typeof(RPGManager), typeof(DayCounter) })
+		foreach (Type system in new[] { typeof(SystemIdentifier), typeof(AnalyticsManager), typeof(EquipmentManager), typeof(SimpleInventoryManager), typeof(ChallengeManager), typeof(RPGManager), typeof(DayCounter), typeof(MusicManager) })
 			new GameObject(system.Name, system).transform.parent = master.transform;
 
 		GameObject preloader = new GameObject("Preloader");
