@@ -7,7 +7,7 @@ GUIHudScreen
 The HUD of a run. SetupInputs makes an ActiveInputData for each input of GameManager's active trick
 line; Update moves the run's clock and judges the player's taps (GameInputManager) against each
 input's windows: early, good or perfect inside the window, bad outside any window, missed when its
-window passes untouched. Each judged input adds its share of the event's maximum score to
+window passes untouched. Each judged input adds its share of the event's perfect score to
 GameManager; enough bad or missed inputs bail the run.
 ================
 */
@@ -131,7 +131,8 @@ public class GUIHudScreen : GUIScreenBase
 			activeInputs.Add(new ActiveInputData(input.trickInput.prefab == null ? null : AssetManager.GetAsset<Transform>(input.trickInput.prefab, false), input));
 		}
 
-		float maxScore = GameManager.activeEvent != null ? GameManager.activeEvent.maxScore : 0.0f;
+		// The event's maximum is every input perfect, shortened by Tuning_ScoreVariance.
+		float maxScore = GameManager.activeEvent != null ? GameManager.activeEvent.maxScore / GameManager.tuningData.Tuning_ScoreVariance : 0.0f;
 		pointsPerInput = activeInputs.Count == 0 ? 0.0f : maxScore / activeInputs.Count;
 	}
 
@@ -210,7 +211,7 @@ public class GUIHudScreen : GUIScreenBase
 			quality *= tuning.Reward_CashInputMultiplier;
 		}
 
-		gm.AddScore(pointsPerInput * quality * RPGManager.GetCollectionBonusValue(CollectionBonus.BonusScore));
+		gm.AddScore(pointsPerInput * quality);
 	}
 
 	private void CountBad(bool badClick)

@@ -196,17 +196,30 @@ public class RPGManager : Saveable
 	/*
 	================
 	GetScoresForEvent
-	The scores a run of this event is expected to reach: low, medium and high, growing with the
-	board stats from half the event's maximum score to all of it.
+	The scores a run of the event's trick line reaches: max with every input perfect (100 points an
+	input, more with better board stats and the score bonus), shortened by Tuning_ScoreVariance;
+	med with every input at the start of its good window, min with every input early.
 	================
 	*/
 	public static void GetScoresForEvent(EventInfo eventInfo, bool useBonuses, out float min, out float med, out float max)
 	{
-		float pct = GetStatPct();
-		float bonus = useBonuses ? GetCollectionBonusValue(CollectionBonus.BonusScore) : 1.0f;
-		max = eventInfo.maxScore * Mathf.Lerp(0.5f, 1.0f, pct) * bonus;
-		min = max * GameManager.tuningData.Tuning_ScoreVariance * 0.5f;
-		med = (min + max) * 0.5f;
+		TuningData tuning = GameManager.tuningData;
+		TrickLine line = eventInfo.entry == null ? null : JsonManager.GetItem<TrickLine>(eventInfo.entry.trickLine);
+		int inputs = 0;
+		if (line != null)
+		{
+			foreach (TrickLineInputData input in line.inputs)
+			{
+				TrickInput trickInput = JsonManager.GetItem<TrickInput>(input.input);
+				if (trickInput != null && GUIHudScreen.IsValidUserInput(trickInput.inputType))
+					inputs++;
+			}
+		}
+
+		float perInput = 100.0f * (1.0f + GetStatPct()) * (useBonuses ? GetCollectionBonusValue(CollectionBonus.BonusScore) : 1.0f);
+		max = inputs * perInput * tuning.Tuning_ScoreVariance;
+		med = max * tuning.Input_AnalogScoreStartPct;
+		min = med * tuning.Input_EarlyInputPenalty;
 	}
 
 	// How hard the event's target is for the player, 0 (trivial) to 1 and over (out of reach).
