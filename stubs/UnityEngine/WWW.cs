@@ -62,6 +62,7 @@ namespace UnityEngine
 								request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
 					HttpResponseMessage response = await http.SendAsync(request);
 					responseHeaders = response.Headers.Concat(response.Content.Headers).ToDictionary(h => h.Key.ToUpperInvariant(), h => string.Join(",", h.Value));
+					responseHeaders["STATUS"] = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
 					body = await response.Content.ReadAsByteArrayAsync();
 					if (!response.IsSuccessStatusCode)
 						failure = (int)response.StatusCode + " " + response.ReasonPhrase;
