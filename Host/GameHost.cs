@@ -1,6 +1,7 @@
 // The start: does the engine's part for the game. It registers the game's scenes (what each one
 // holds, as the engine's build settings would list them), loads the first one and runs frames.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 
@@ -16,8 +17,17 @@ public static class GameHost
 		Application.persistentDataPath = dataPath;
 		Screen.SetResolution(1280, 720, true);
 		RegisterScenes();
+		SetUpServer();
 		Application.LoadLevel(0);
 		Engine.RunFrame();
+	}
+
+	// The game server's tables start empty; the leaderboards are read through these indexes.
+	static void SetUpServer()
+	{
+		PlayerIOClient.BigDB.Clear();
+		PlayerIOClient.BigDB.DefineIndex("DateScoreAsc", new KeyValuePair<string, bool>("date", true), new KeyValuePair<string, bool>("score", true));
+		PlayerIOClient.BigDB.DefineIndex("DateScoreDsc", new KeyValuePair<string, bool>("date", true), new KeyValuePair<string, bool>("score", false));
 	}
 
 	static void RegisterScenes()
@@ -30,7 +40,7 @@ public static class GameHost
 	{
 		GameObject master = new GameObject("MasterObject");
 		master.AddComponent<MasterObject>();
-		foreach (Type system in new[] { typeof(SystemIdentifier), typeof(AnalyticsManager), typeof(EquipmentManager), typeof(SimpleInventoryManager), typeof(ChallengeManager), typeof(RPGManager), typeof(DayCounter), typeof(MusicManager) })
+		foreach (Type system in new[] { typeof(SystemIdentifier), typeof(AnalyticsManager), typeof(EquipmentManager), typeof(SimpleInventoryManager), typeof(ChallengeManager), typeof(RPGManager), typeof(DayCounter), typeof(MusicManager), typeof(PlayerIOClientDBManager) })
 			new GameObject(system.Name, system).transform.parent = master.transform;
 
 		GameObject preloader = new GameObject("Preloader");

@@ -1,7 +1,7 @@
 // Stand-in for the PlayerIO client SDK (the game's server, not rebuilt). Connect always succeeds for
 // this machine; BigDB keeps its tables in memory for the run; the "TimeSync0" room sends
 // "SyncUtcNow" with this machine's UTC time. Answers come through the callbacks, on the next frame
-// for room messages. BigDB indexes are declared with BigDB.DefineIndex, as on the server's setup.
+// for room messages. BigDB indexes are declared with BigDB.DefineIndex, as in the server's setup.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -133,8 +133,8 @@ namespace PlayerIOClient
 
 		internal BigDB(string userId) { this.userId = userId; }
 
-		// The server's index setup: properties in order, each ascending or not.
-		public static void DefineIndex(string table, string index, params KeyValuePair<string, bool>[] properties) { indexes[table + "/" + index] = properties; }
+		// The server's index setup, the same for every table: properties in order, each ascending or not.
+		public static void DefineIndex(string index, params KeyValuePair<string, bool>[] properties) { indexes[index] = properties; }
 
 		// Forgets every table, as a new server.
 		public static void Clear() { tables.Clear(); }
@@ -167,7 +167,7 @@ namespace PlayerIOClient
 		public void LoadRange(string table, string index, object[] path, object start, object stop, int limit, Callback<DatabaseObject[]> successCallback, Callback<PlayerIOError> errorCallback)
 		{
 			KeyValuePair<string, bool>[] props;
-			if (!indexes.TryGetValue(table + "/" + index, out props))
+			if (!indexes.TryGetValue(index, out props))
 			{
 				errorCallback(new PlayerIOError(ErrorCode.GeneralError, "no index " + index + " on " + table));
 				return;
