@@ -110,3 +110,26 @@ public class ChallengeTests
 		}
 	}
 }
+
+public class ProgressionTests
+{
+	[Fact]
+	public void WinningAnEventCompletesItsRuleAndUnlocksTheLocationItGates()
+	{
+		GameHost.Start(TestData.NewFolder());
+		UnityEngine.GameObject game = new UnityEngine.GameObject("Game Manager");
+		game.AddComponent<GameManager>().enabled = false;
+		new UnityEngine.GameObject("ProgressionManager", typeof(ProgressionManager)).transform.parent = MasterObject.instance.transform;
+		GameHost.RunFrames(2);
+		Assert.False(ProgressionManager.instance.IsLocation2_Unlocked());
+
+		GameManager.activeEvent = new EventInfo(JsonManager.GetItem<TrickEventEntry>(Util.ReferenceToUint("location1_ladder_final")));
+		GameManager.activeEventCategory = EventCategory.Ladder;
+		ProgressionManager.instance.CompleteEvent(false);
+		Assert.False(ProgressionManager.instance.IsLocation2_Unlocked());
+		ProgressionManager.instance.CompleteEvent(true);
+
+		Assert.True(ProgressionManager.instance.IsLocation2_Unlocked());
+		Assert.True(GameManager.activeEvent.isComplete);
+	}
+}
