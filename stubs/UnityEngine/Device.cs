@@ -49,15 +49,9 @@ namespace UnityEngine
 	{
 		public static bool isDebugBuild { get { return false; } }
 		public static bool developerConsoleVisible;
-		// Every line logged, for a test to read.
-		public static readonly List<string> lines = new List<string>();
-
 		static void Write(string kind, object message)
 		{
-			string line = kind + (message == null ? "Null" : message.ToString());
-			lock (lines)
-				lines.Add(line);
-			Console.WriteLine(line);
+			Console.WriteLine(kind + (message == null ? "Null" : message.ToString()));
 		}
 
 		public static void Log(object message) { Write("", message); }
@@ -251,18 +245,13 @@ namespace UnityEngine
 			get { Directory.CreateDirectory(persistentPath); return persistentPath; }
 			set { persistentPath = value; PlayerPrefs.Reload(); }
 		}
-		public static bool quitRequested { get; private set; }
-		public static readonly List<string> openedURLs = new List<string>();
-
 		public static void OpenURL(string url)
 		{
-			openedURLs.Add(url);
 			Debug.Log("OpenURL: " + url);
 		}
 
 		public static void Quit()
 		{
-			quitRequested = true;
 			Engine.SendToAll("OnApplicationQuit", null);
 		}
 
