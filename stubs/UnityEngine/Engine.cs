@@ -30,15 +30,6 @@ namespace UnityEngine
 	}
 
 	public class WaitForEndOfFrame : YieldInstruction { }
-	public class WaitForFixedUpdate : YieldInstruction { }
-
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
-	}
 
 	public static class Engine
 	{

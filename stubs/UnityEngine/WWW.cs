@@ -122,14 +122,12 @@ namespace UnityEngine
 	public static class Caching
 	{
 		public static bool enabled = true;
-		public static bool ready { get { return true; } }
 		public static long maximumAvailableDiskSpace = long.MaxValue;
 		public static int expirationDelay = 150 * 24 * 3600;
 		static string Folder { get { return Path.Combine(Application.persistentDataPath, "BundleCache"); } }
 		internal static string PathFor(string url, int version) { return Path.Combine(Folder, Uri.EscapeDataString(url) + "." + version); }
 		public static bool IsVersionCached(string url, int version) { return File.Exists(PathFor(url, version)); }
 		public static long spaceOccupied { get { return Directory.Exists(Folder) ? Directory.GetFiles(Folder).Sum(f => new FileInfo(f).Length) : 0; } }
-		public static long spaceFree { get { return maximumAvailableDiskSpace - spaceOccupied; } }
 
 		public static bool CleanCache()
 		{
@@ -140,17 +138,6 @@ namespace UnityEngine
 
 		public static bool ClearCache() { return CleanCache(); }
 
-		public static bool MarkAsUsed(string url, int version) { return IsVersionCached(url, version); }
-	}
-
-	public class AssetBundleRequest : AsyncOperation
-	{
-		public Object asset { get; internal set; }
-	}
-
-	public class AssetBundleCreateRequest : AsyncOperation
-	{
-		public AssetBundle assetBundle { get; internal set; }
 	}
 
 	public class AssetBundle : Object
@@ -175,15 +162,6 @@ namespace UnityEngine
 			return b;
 		}
 
-		public static AssetBundleCreateRequest CreateFromMemory(byte[] binary)
-		{
-			AssetBundleCreateRequest r = new AssetBundleCreateRequest { assetBundle = CreateFromMemoryImmediate(binary) };
-			r.Finish();
-			return r;
-		}
-
-		public static AssetBundle CreateFromFile(string path) { return File.Exists(path) ? CreateFromMemoryImmediate(File.ReadAllBytes(path)) : null; }
-
 		Object Resolve(string path, Type type) { return Contains(path) ? Load(path, type) : Resources.Load(path, type); }
 
 		public Object mainAsset { get { JProperty first = assets.Properties().FirstOrDefault(); return first == null ? null : Load(first.Name); } }
@@ -203,15 +181,6 @@ namespace UnityEngine
 		public Object LoadAsset(string name) { return Load(name); }
 		public Object[] LoadAllAssets() { return LoadAll(); }
 		public Object[] LoadAll() { return assets.Properties().Select(p => Load(p.Name)).ToArray(); }
-		public Object[] LoadAll(Type type) { return LoadAll().Where(type.IsInstanceOfType).ToArray(); }
-		public string[] GetAllAssetNames() { return assets.Properties().Select(p => p.Name).ToArray(); }
-
-		public AssetBundleRequest LoadAsync(string name, Type type)
-		{
-			AssetBundleRequest r = new AssetBundleRequest { asset = Load(name, type) };
-			r.Finish();
-			return r;
-		}
 
 		public void Unload(bool unloadAllLoadedObjects)
 		{
