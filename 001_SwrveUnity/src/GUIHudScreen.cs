@@ -8,7 +8,8 @@ The HUD of a run. SetupInputs makes an ActiveInputData for each input of GameMan
 line; Update moves the run's clock and judges the player's taps (GameInputManager) against each
 input's windows: early, good or perfect inside the window, bad outside any window, missed when its
 window passes untouched. Each judged input adds its share of the event's perfect score to
-GameManager; enough bad or missed inputs bail the run.
+GameManager; enough bad or missed inputs bail the run. The run ends (GameManager.RunComplete) at a
+bail or once every input is done.
 ================
 */
 public class GUIHudScreen : GUIScreenBase
@@ -31,6 +32,7 @@ public class GUIHudScreen : GUIScreenBase
 	internal List<ActiveInputData> activeInputs = new List<ActiveInputData>();
 	internal float runTime = 0.0f;
 	private float pointsPerInput = 0.0f;
+	private bool runEnded = false;
 
 	public static GUIHudScreen instance
 	{
@@ -102,6 +104,7 @@ public class GUIHudScreen : GUIScreenBase
 	{
 		activeInputs.Clear();
 		runTime = 0.0f;
+		runEnded = false;
 		bailed = false;
 		bailedDueToBadClick = false;
 		SetScore(0);
@@ -138,7 +141,7 @@ public class GUIHudScreen : GUIScreenBase
 
 	void Update()
 	{
-		if (bailed || activeInputs.Count == 0)
+		if (bailed || runEnded)
 			return;
 
 		runTime += Time.deltaTime;
@@ -168,6 +171,12 @@ public class GUIHudScreen : GUIScreenBase
 		{
 			GameManager.instance.badInputs++;
 			CountBad(true);
+		}
+
+		if (bailed || activeInputs.TrueForAll(input => input.isDone))
+		{
+			runEnded = true;
+			GameManager.instance.RunComplete();
 		}
 	}
 
@@ -221,5 +230,6 @@ public class GUIHudScreen : GUIScreenBase
 
 		bailed = true;
 		bailedDueToBadClick = badClick;
+		GameManager.instance.bails++;
 	}
 }

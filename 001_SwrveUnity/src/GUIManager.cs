@@ -53,7 +53,6 @@ public class GUIManager : MonoBehaviour
 
 		currentScreen = screen;
 		screen.SetEnabled(true);
-		Analytics.Screen(screen.name);
 		NotifyBackButton();
 	}
 

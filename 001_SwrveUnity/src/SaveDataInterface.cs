@@ -139,11 +139,4 @@ public class SaveDataInterface
 		}
 		return null;
 	}
-
-	// Forgets the values held in memory, as when the program starts again.
-	public static void Clear()
-	{
-		entries.Clear();
-		stored = null;
-	}
 }

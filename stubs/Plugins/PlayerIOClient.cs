@@ -136,9 +136,6 @@ namespace PlayerIOClient
 		// The server's index setup, the same for every table: properties in order, each ascending or not.
 		public static void DefineIndex(string index, params KeyValuePair<string, bool>[] properties) { indexes[index] = properties; }
 
-		// Forgets every table, as a new server.
-		public static void Clear() { tables.Clear(); }
-
 		static Dictionary<string, DatabaseObject> Table(string table)
 		{
 			Dictionary<string, DatabaseObject> t;

@@ -6,8 +6,7 @@ public class AnalyticsTests
 	[Fact]
 	public void SessionCounterIsReportedInItsBucket()
 	{
-		GameHost.Start(TestData.NewFolder());
-		GameHost.RunFrames(2);
+		TestData.Boot();
 		Analytics.sentEvents.Clear();
 
 		AnalyticsManager.SessionCounter("Result.Runs", 5);

@@ -5,8 +5,7 @@ public class EconomyTests
 	[Fact]
 	public void BuyingWithCashSucceedsOrIsRefusedForTooLittle()
 	{
-		GameHost.Start(TestData.NewFolder());
-		GameHost.RunFrames(1);
+		TestData.Boot();
 		int board = Util.ReferenceToUint("second_board");
 		Assert.Equal(500, InventoryManager.instance.baseCurrency);
 
@@ -23,15 +22,13 @@ public class EconomyTests
 	public void EquippedBoardIsKeptAcrossARestart()
 	{
 		string folder = TestData.NewFolder();
-		GameHost.Start(folder);
-		GameHost.RunFrames(1);
+		TestData.Boot(folder);
 		int board = Util.ReferenceToUint("second_board");
 		Assert.Equal(Util.ReferenceToUint("default_board"), EquipmentManager.instance.GetSlot(GameManager.slot_Board));
 
 		EquipmentManager.instance.SetSlot(GameManager.slot_Board, board);
 		SaveDataInterface.Save();
-		GameHost.Start(folder);
-		GameHost.RunFrames(1);
+		TestData.Boot(folder);
 
 		Assert.Equal(board, EquipmentManager.instance.GetSlot(GameManager.slot_Board));
 	}
@@ -39,8 +36,7 @@ public class EconomyTests
 	[Fact]
 	public void XPPastALevelThresholdRaisesTheLevel()
 	{
-		GameHost.Start(TestData.NewFolder());
-		GameHost.RunFrames(1);
+		TestData.Boot();
 		int levelUps = 0;
 		System.Action counter = () => levelUps++;
 		RPGManager.LevelUpdatedEvent += counter;
@@ -62,8 +58,7 @@ public class EconomyTests
 	[Fact]
 	public void SpentEnergyRefillsWhenItsTimerRunsOut()
 	{
-		GameHost.Start(TestData.NewFolder());
-		GameHost.RunFrames(1);
+		TestData.Boot();
 		int max = GameManager.tuningData.Tuning_MaxEnergy;
 		Assert.Equal(max, RPGManager.energy);
 
@@ -82,8 +77,7 @@ public class ChallengeTests
 	[Fact]
 	public void ChallengeReachingItsRequiredScoreFiresCompletion()
 	{
-		GameHost.Start(TestData.NewFolder());
-		GameHost.RunFrames(1);
+		TestData.Boot();
 		int challenge = Util.ReferenceToUint("chlg_three_runs");
 		var completed = new System.Collections.Generic.List<int>();
 		var updated = new System.Collections.Generic.List<int>();
@@ -116,11 +110,7 @@ public class ProgressionTests
 	[Fact]
 	public void WinningAnEventCompletesItsRuleAndUnlocksTheLocationItGates()
 	{
-		GameHost.Start(TestData.NewFolder());
-		UnityEngine.GameObject game = new UnityEngine.GameObject("Game Manager");
-		game.AddComponent<GameManager>().enabled = false;
-		new UnityEngine.GameObject("ProgressionManager", typeof(ProgressionManager)).transform.parent = MasterObject.instance.transform;
-		GameHost.RunFrames(2);
+		TestData.Boot();
 		Assert.False(ProgressionManager.instance.IsLocation2_Unlocked());
 
 		GameManager.activeEvent = new EventInfo(JsonManager.GetItem<TrickEventEntry>(Util.ReferenceToUint("location1_ladder_final")));

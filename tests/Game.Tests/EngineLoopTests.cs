@@ -20,4 +20,22 @@ public class EngineLoopTests
 		Assert.True(preloader != null);
 		Assert.True(MasterObject.initialized);
 	}
+
+	[Fact]
+	public void FirstRunBootsToTheCharacterScreenAndLaterRunsToTheLanding()
+	{
+		string folder = TestData.NewFolder();
+		TestData.Boot(folder);
+		Assert.True(GUICharacterScreen.instance.gameObject.activeSelf);
+		Assert.False(GUILandingScreen.instance.gameObject.activeSelf);
+		Assert.NotNull(GameManager.skater);
+
+		ProgressionManager.instance.CompleteRule(539672958);
+		SaveDataInterface.Save();
+		TestData.Boot(folder);
+
+		Assert.True(GUILandingScreen.instance.gameObject.activeSelf);
+		Assert.True(GUIPersistentScreen.instance.gameObject.activeSelf);
+		Assert.False(GUICharacterScreen.instance.gameObject.activeSelf);
+	}
 }

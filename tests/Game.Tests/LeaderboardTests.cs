@@ -6,8 +6,7 @@ public class LeaderboardTests
 	[Fact]
 	public void WeeklyScoreIsReadBackInTheLeaderboard()
 	{
-		GameHost.Start(TestData.NewFolder());
-		GameHost.RunFrames(2);
+		TestData.Boot();
 		PlayerIOClientDBManager db = PlayerIOClientDBManager.instance;
 		db.ConnectPlayer("player-one");
 		GameHost.RunFrames(2);

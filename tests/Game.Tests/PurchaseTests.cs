@@ -6,11 +6,7 @@ public class PurchaseTests
 	[Fact]
 	public void RealMoneyPurchaseGrantsNothingUnpaidAndTheGoldOnceWhenPaid()
 	{
-		GameHost.Start(TestData.NewFolder());
-		GameHost.RunFrames(10);
-		new GameObject("Dialogs", typeof(DialogManager));
-		new GameObject("Store", typeof(PurchaseManager));
-		GameHost.RunFrames(2);
+		TestData.Boot();
 		int pack = Util.ReferenceToUint("gold_pack");
 		int gold = InventoryManager.instance.premiumCurrency;
 

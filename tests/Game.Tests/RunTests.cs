@@ -3,40 +3,34 @@ using Xunit;
 
 public class RunTests
 {
-	// Does GameManager's part each frame: GameManager.Update hands the frame's touches to
-	// GameInputManager before the HUD judges them.
-	class FrameInput : MonoBehaviour
+	// From the menu of a player past the tutorials: the event is chosen and started, the warm-up
+	// is tapped away, and the run plays.
+	static GUIHudScreen StartRun(string eventName)
 	{
-		void Update() { GameInputManager.instance.DoUpdate(); }
-	}
-
-	static GUIHudScreen StartRun()
-	{
-		GameHost.Start(TestData.NewFolder());
-		GameHost.RunFrames(10);
-		GameObject managers = new GameObject("Game Manager");
-		managers.AddComponent<GameManager>().enabled = false;
-		managers.AddComponent<GameInputManager>();
-		managers.AddComponent<FrameInput>();
-		GameObject ui = new GameObject("In Game UI", typeof(ParentOfDisabled));
-		GameObject hud = new GameObject("HUD");
-		hud.SetActive(false);
-		hud.transform.parent = ui.transform;
-		hud.AddComponent<GUIHudScreen>();
-
+		TestData.Boot();
+		foreach (int tutorialRule in new[] { 539672958, 856264343, 127277774 })
+			ProgressionManager.instance.CompleteRule(tutorialRule);
 		for (RPGStatType stat = 0; stat < RPGStatType.NUM_STATS; stat++)
 			RPGManager.AddStat(stat, 100f - RPGManager.GetStat(stat));
-		GameManager.activeEvent = new EventInfo(JsonManager.GetItem<TrickEventEntry>(Util.ReferenceToUint("three_taps_event")));
-		GameManager.activeTrickLine = JsonManager.GetItem<TrickLine>(Util.ReferenceToUint("three_taps"));
-		GUIHudScreen.instance.SetEnabled(true);
-		GUIHudScreen.instance.SetupInputs();
+		GameManager.activeEvent = new EventInfo(JsonManager.GetItem<TrickEventEntry>(Util.ReferenceToUint(eventName)));
+		GameManager.instance.StartGame();
+
+		RunUntil(() => Object.FindObjectOfType(typeof(GUIWarmupScreen)) != null);
+		TestData.Click(new Vector3(Screen.width / 2, Screen.height / 2, 0));
+		RunUntil(() => GameManager.instance.IsGameplay());
 		return GUIHudScreen.instance;
+	}
+
+	static void RunUntil(System.Func<bool> done)
+	{
+		for (int i = 0; i < 1000 && !done(); i++)
+			GameHost.RunFrames(1);
+		Assert.True(done());
 	}
 
 	static void RunUntil(GUIHudScreen hud, float runTime)
 	{
-		while (hud.runTime < runTime - 0.02f)
-			GameHost.RunFrames(1);
+		RunUntil(() => hud.runTime >= runTime - 0.02f);
 	}
 
 	static void Tap()
@@ -50,7 +44,7 @@ public class RunTests
 	[Fact]
 	public void PerfectTapScoresMoreThanAnEarlyOneAndAnUntouchedInputIsMissed()
 	{
-		GUIHudScreen hud = StartRun();
+		GUIHudScreen hud = StartRun("three_taps_event");
 		GameManager gm = GameManager.instance;
 
 		RunUntil(hud, 1.9f);
@@ -59,7 +53,7 @@ public class RunTests
 		RunUntil(hud, 3.4f);
 		Tap();
 		float early = gm.score - perfect;
-		RunUntil(hud, 6.5f);
+		RunUntil(() => !gm.IsGameplay());
 
 		Assert.Equal(1, gm.perfectInputs);
 		Assert.Equal(1, gm.earlyInputs);
@@ -71,7 +65,7 @@ public class RunTests
 	[Fact]
 	public void EnoughTapsOutsideAnyWindowBailTheRun()
 	{
-		GUIHudScreen hud = StartRun();
+		GUIHudScreen hud = StartRun("three_taps_event");
 		for (int i = 0; i < GameManager.tuningData.Input_NumBadInputsBeforeBail; i++)
 		{
 			Assert.False(hud.bailed);
@@ -81,5 +75,22 @@ public class RunTests
 		Assert.True(hud.bailed);
 		Assert.True(hud.bailedDueToBadClick);
 		Assert.Equal(0f, GameManager.instance.score);
+		Assert.False(GameManager.instance.IsGameplay());
+	}
+
+	[Fact]
+	public void WinningRunEndsInTheResultsAndItsRewardsReachTheInventoryAndXP()
+	{
+		GUIHudScreen hud = StartRun("three_taps_event");
+		int cash = InventoryManager.instance.baseCurrency;
+		int xp = RPGManager.xp;
+		hud.AutoPlay = true;
+
+		RunUntil(() => Object.FindObjectOfType(typeof(GUIResultsScreen)) != null);
+		Assert.True(GameManager.instance.score >= GameManager.activeEvent.score);
+		Assert.Equal(3, GameManager.instance.perfectInputs);
+		TestData.Click(new Vector3(Screen.width / 2, Screen.height / 2, 0));
+		RunUntil(() => InventoryManager.instance.baseCurrency > cash);
+		Assert.True(RPGManager.xp > xp);
 	}
 }

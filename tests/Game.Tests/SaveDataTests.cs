@@ -6,7 +6,7 @@ public class SaveDataTests
 	[Fact]
 	public void CatalogueFindsEntriesByIdTypeAndPath()
 	{
-		GameHost.Start(TestData.NewFolder());
+		TestData.Boot();
 
 		Assert.Equal("character", JsonManager.GetItem<EquippableSlot>(1377098319).displayName);
 		Assert.Same(JsonManager.GetItem<ManagedEntry>(1377098319), JsonManager.GetItem<EquippableSlot>(1377098319));
@@ -22,8 +22,7 @@ public class SaveDataTests
 	public void SavedValuesSurviveARestart()
 	{
 		string folder = TestData.NewFolder();
-		GameHost.Start(folder);
-		GameHost.RunFrames(1);
+		TestData.Boot(folder);
 		Assert.Equal(0, SaveDataInterface.Get("Total_Games"));
 
 		RPGManager.xp = 500;
@@ -31,8 +30,7 @@ public class SaveDataTests
 		SaveDataInterface.Save();
 		RPGManager.xp = 0;
 
-		GameHost.Start(folder);
-		GameHost.RunFrames(1);
+		TestData.Boot(folder);
 		Assert.Equal(500, RPGManager.xp);
 		Assert.Equal(7, SaveDataInterface.Get("Total_Games"));
 		Assert.Equal(0, SaveDataInterface.Get("Total_Bails"));

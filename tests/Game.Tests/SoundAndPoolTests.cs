@@ -14,12 +14,10 @@ public class SoundAndPoolTests
 	}
 
 	[Fact]
-	public void MusicManagerPlaysTheRequestedPlaylistAndStops()
+	public void MenuPlaysItsPlaylistAndStopStopsIt()
 	{
-		GameHost.Start(TestData.NewFolder());
-		GameHost.RunFrames(1);
-		MusicManager.Play("menu", 0.5f);
-		GameHost.RunFrames(30);
+		TestData.Boot();
+		GameHost.RunFrames(60);
 		AudioSource source = MusicManager.instance.GetComponent<AudioSource>();
 		Assert.Equal("menu", MusicManager.currentPlaylist.displayName);
 		Assert.Equal("menu_theme", source.clip.name);
@@ -35,8 +33,7 @@ public class SoundAndPoolTests
 	[Fact]
 	public void PooledObjectGoesBackToItsPoolAndIsReused()
 	{
-		GameHost.Start(TestData.NewFolder());
-		GameHost.RunFrames(10);
+		TestData.Boot();
 		GameObject prefab = new GameObject("Spark");
 
 		Transform first = Pool.Instantiate(prefab.transform);

@@ -1,4 +1,6 @@
 using System.IO;
+using UnityEngine;
+using Xunit;
 
 static class TestData
 {
@@ -8,5 +10,35 @@ static class TestData
 		string path = Path.Combine(Path.GetTempPath(), "game-tests", Path.GetRandomFileName());
 		Directory.CreateDirectory(path);
 		return path;
+	}
+
+	// Starts the game as the Host does and runs frames until it shows the menu.
+	public static void Boot(string folder)
+	{
+		GameHost.Start(folder);
+		for (int i = 0; i < 600 && !(GameManager.instance != null && GameManager.instance.IsMenu()); i++)
+			GameHost.RunFrames(1);
+		Assert.True(GameManager.instance.IsMenu());
+	}
+
+	public static void Boot()
+	{
+		Boot(NewFolder());
+	}
+
+	// A tap with the mouse at a point of the screen, or on a widget of the UI.
+	public static void Click(Vector3 screenPoint)
+	{
+		Input.SetMousePosition(screenPoint);
+		GameHost.RunFrames(2);
+		Input.SetMouseButton(0, true);
+		GameHost.RunFrames(2);
+		Input.SetMouseButton(0, false);
+		GameHost.RunFrames(2);
+	}
+
+	public static void Click(Component widget)
+	{
+		Click(MUISystem.instance.camera.WorldToScreenPoint(widget.transform.position));
 	}
 }

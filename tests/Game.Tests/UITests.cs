@@ -3,113 +3,47 @@ using Xunit;
 
 public class UITests
 {
-	// Boots and waits for the preloader to hand over to the next scene, so that what a test
-	// places stays in the scene.
-	static void Boot()
-	{
-		GameHost.Start(TestData.NewFolder());
-		GameHost.RunFrames(10);
-		MUISystem.instance.transform.position = new Vector3(0, 0, -10);
-	}
-
-	static MUIButton PlaceButton(string name, Vector3 position)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		go.layer = LayerMask.NameToLayer("Hud");
-		go.AddComponent<BoxCollider>().size = new Vector3(1, 1, 0);
-		MUIButton button = go.AddComponent<MUIButton>();
-		go.transform.position = position;
-		go.SetActive(true);
-		return button;
-	}
-
-	static void Click(Vector3 screenPoint)
-	{
-		Input.SetMousePosition(screenPoint);
-		GameHost.RunFrames(2);
-		Input.SetMouseButton(0, true);
-		GameHost.RunFrames(2);
-		Input.SetMouseButton(0, false);
-		GameHost.RunFrames(2);
-	}
-
 	[Fact]
-	public void ClickOnAButtonUnderTheUICameraCallsItsCallback()
+	public void PlayOnTheCharacterScreenAsksBeforeStarting()
 	{
-		Boot();
-		int clicks = 0;
-		MUIButton button = PlaceButton("Play", Vector3.zero);
-		GameHost.RunFrames(1);
-		button.SetClickCallback(element => clicks++);
+		TestData.Boot();
+		GUICharacterScreen character = GUICharacterScreen.instance;
+		Assert.True(character.gameObject.activeSelf);
 
-		Click(new Vector3(Screen.width - 10, 10, 0));
-		Assert.Equal(0, clicks);
-		Click(new Vector3(Screen.width / 2, Screen.height / 2, 0));
-		Assert.Equal(1, clicks);
-	}
-
-	class TestScreen : GUIScreenBase
-	{
-		public bool keepOnBack;
-		public override bool HandleBackButtonClick() { return keepOnBack; }
-	}
-
-	static TestScreen MakeScreen(string name)
-	{
-		GameObject go = new GameObject(name);
-		go.SetActive(false);
-		return go.AddComponent<TestScreen>();
+		TestData.Click(new Vector3(Screen.width - 10, 10, 0));
+		Assert.False(DialogManager.instance.IsDialogActive());
+		TestData.Click(character.button_play);
+		Assert.True(DialogManager.instance.IsDialogActive());
 	}
 
 	[Fact]
 	public void BackButtonReturnsToThePreviousScreenUnlessTheScreenKeepsIt()
 	{
-		Boot();
-		TestScreen a = MakeScreen("A"), b = MakeScreen("B");
+		TestData.Boot();
+		GUICharacterScreen character = GUICharacterScreen.instance;
 
-		GUIManager.ChangeScreen(a);
-		GUIManager.ChangeScreen(b, true, true);
-		Assert.False(a.gameObject.activeSelf);
-		Assert.True(b.gameObject.activeSelf);
-		Assert.True(GUIManager.CanGoBack());
-
-		b.keepOnBack = true;
+		GUIManager.ChangeScreen(GUIOptionsScreen.instance, true, true);
+		Assert.False(character.gameObject.activeSelf);
 		GUIManager.BackButtonClicked();
-		Assert.True(b.gameObject.activeSelf);
+		Assert.True(character.gameObject.activeSelf);
+		Assert.False(GUIOptionsScreen.instance.gameObject.activeSelf);
 
-		b.keepOnBack = false;
+		character.LoadingCharacter();
 		GUIManager.BackButtonClicked();
-		Assert.False(b.gameObject.activeSelf);
-		Assert.True(a.gameObject.activeSelf);
-		Assert.False(GUIManager.CanGoBack());
+		Assert.True(character.gameObject.activeSelf);
 	}
 
 	[Fact]
 	public void TwoButtonDialogCallsTheCallbackOfTheButtonClicked()
 	{
-		Boot();
-		GameObject prefab = new GameObject("TwoButtonDialog");
-		prefab.SetActive(false);
-		foreach (var key in new[] { "ok_button", "cancel_button" })
-		{
-			MUIButton b = PlaceButton(key, new Vector3(key == "ok_button" ? -1.5f : 1.5f, 0, 0));
-			b.replacementKey = key;
-			b.transform.parent = prefab.transform;
-		}
-		GameObject managers = new GameObject("Dialogs");
-		managers.SetActive(false);
-		managers.AddComponent<DialogManager>().TwoButtonDialogPrefab = prefab.transform;
-		managers.SetActive(true);
-		GameHost.RunFrames(1);
+		TestData.Boot();
 
 		string answer = null;
 		DialogManager.instance.DoTwoButtonDialog("message", "title", e => answer = "ok", "OK", e => answer = "cancel", "Cancel");
 		GameHost.RunFrames(1);
 		Assert.True(DialogManager.instance.IsDialogActive());
 
-		Vector3 cancel = MUISystem.instance.camera.WorldToScreenPoint(new Vector3(1.5f, 0, 0));
-		Click(cancel);
+		TestData.Click(DialogManager.instance.TwoButtonDialogPrefabInstance.Find("cancel_button"));
 		Assert.Equal("cancel", answer);
 		Assert.False(DialogManager.instance.IsDialogActive());
 	}
@@ -120,8 +54,7 @@ public class BitmapTextTests
 	[Fact]
 	public void SetTextLaysOutGlyphsColouredByTheirTags()
 	{
-		GameHost.Start(TestData.NewFolder());
-		GameHost.RunFrames(10);
+		TestData.Boot();
 		GameObject go = new GameObject("Label");
 		BitmapTextRenderer label = go.AddComponent<BitmapTextRenderer>();
 		label.fontStyle = "Default";
@@ -144,11 +77,10 @@ public class ListTests
 	[Fact]
 	public void DraggingAListScrollsItsContent()
 	{
-		GameHost.Start(TestData.NewFolder());
-		GameHost.RunFrames(10);
-		MUISystem.instance.transform.position = new Vector3(0, 0, -10);
+		TestData.Boot();
 		GameObject go = new GameObject("List");
 		go.SetActive(false);
+		go.transform.position = new Vector3(0, 0, 5);
 		go.layer = LayerMask.NameToLayer("Hud");
 		MUIList list = go.AddComponent<MUIList>();
 		list.scrollDirection = MUIListDirection.Vertical;
