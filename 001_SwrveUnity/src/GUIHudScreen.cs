@@ -5,9 +5,9 @@ using UnityEngine;
 ================
 GUIHudScreen
 The HUD of a run. SetupInputs makes an ActiveInputData for each input of GameManager's active trick
-line; Update moves the run's clock and judges the player's taps (GameInputManager) against each
-input's windows: early, good or perfect inside the window, bad outside any window, missed when its
-window passes untouched. Each judged input adds its share of the event's perfect score to
+line; during gameplay Update moves the run's clock and judges the player's taps (GameInputManager)
+against each input's windows: early, good or perfect inside the window, bad outside any window,
+missed when its window passes untouched. Each judged input adds its share of the event's perfect score to
 GameManager; enough bad or missed inputs bail the run. The run ends (GameManager.RunComplete) at a
 bail or once every input is done.
 ================
@@ -141,7 +141,7 @@ public class GUIHudScreen : GUIScreenBase
 
 	void Update()
 	{
-		if (bailed || runEnded)
+		if (bailed || runEnded || !GameManager.instance.IsGameplay())
 			return;
 
 		runTime += Time.deltaTime;
