@@ -81,6 +81,17 @@ public class GUIHudScreen : GUIScreenBase
 	{
 		if (button_autoplay != null)
 			button_autoplay.SetClickCallback(AutoPlayClicked);
+		if (AndroidBackButtonManager.instance != null)
+			AndroidBackButtonManager.instance.PauseCallback = enabled ? new AndroidBackButtonManager.PauseGame(PauseRun) : null;
+	}
+
+	// The device's back button pauses a run in gameplay.
+	bool PauseRun()
+	{
+		if (!GameManager.instance.IsGameplay())
+			return false;
+		GameManager.instance.PauseGame();
+		return true;
 	}
 
 	public void AutoPlayClicked(MUIElement element)

@@ -415,7 +415,7 @@ public class RPGManager : Saveable
 		energyTimer = (float)GetDictionaryValue("RPG.energyTimer");
 		tuneUps = (int)GetDictionaryValue("RPG.tuneUps");
 		freeTuneUpIncentive = (int)GetDictionaryValue("RPG.freeTuneUpIncentive");
-		totalAppStartCount = (int)GetDictionaryValue("RPG.totalAppStartCount") + 1;
+		totalAppStartCount = (int)GetDictionaryValue("RPG.totalAppStartCount");
 		realStoreDiscountDealsCount = (int)GetDictionaryValue("RPG.realStoreDiscountDealsCount");
 		_cashMultiplier = (float)GetDictionaryValue("RPG.cashMultiplier");
 		hasLoggedInToFacebook = (bool)GetDictionaryValue("RPG.hasLoggedInToFacebook");

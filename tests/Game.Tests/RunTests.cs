@@ -79,6 +79,25 @@ public class RunTests
 	}
 
 	[Fact]
+	public void EscapeDuringGameplayPausesAndResumeContinuesTheRun()
+	{
+		GUIHudScreen hud = StartRun("three_taps_event");
+		RunUntil(hud, 1.0f);
+
+		TestData.Press(KeyCode.Escape);
+		Assert.True(GameManager.instance.IsPaused());
+		Assert.True(GUIPauseScreen.instance.gameObject.activeSelf);
+		float pausedAt = hud.runTime;
+		GameHost.RunFrames(10);
+		Assert.Equal(pausedAt, hud.runTime);
+
+		TestData.Click(GUIPauseScreen.instance.button_resume);
+		Assert.True(GameManager.instance.IsGameplay());
+		RunUntil(hud, pausedAt + 0.5f);
+		Assert.False(GUIPauseScreen.instance.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void WinningRunEndsInTheResultsAndItsRewardsReachTheInventoryAndXP()
 	{
 		GUIHudScreen hud = StartRun("three_taps_event");

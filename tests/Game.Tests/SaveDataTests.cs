@@ -35,4 +35,14 @@ public class SaveDataTests
 		Assert.Equal(7, SaveDataInterface.Get("Total_Games"));
 		Assert.Equal(0, SaveDataInterface.Get("Total_Bails"));
 	}
+
+	[Fact]
+	public void EachStartOfTheAppIsCountedOnce()
+	{
+		string folder = TestData.NewFolder();
+		TestData.Boot(folder);
+		TestData.Boot(folder);
+
+		Assert.Equal(2, RPGManager.totalAppStartCount);
+	}
 }

@@ -26,6 +26,17 @@ static class TestData
 		Boot(NewFolder());
 	}
 
+	// Boots a player who has played the tutorials: the menu opens on the landing screen.
+	public static void BootPastTutorials()
+	{
+		string folder = NewFolder();
+		Boot(folder);
+		foreach (int tutorialRule in new[] { 539672958, 856264343, 127277774 })
+			ProgressionManager.instance.CompleteRule(tutorialRule);
+		SaveDataInterface.Save();
+		Boot(folder);
+	}
+
 	// A tap with the mouse at a point of the screen, or on a widget of the UI.
 	public static void Click(Vector3 screenPoint)
 	{
@@ -34,6 +45,15 @@ static class TestData
 		Input.SetMouseButton(0, true);
 		GameHost.RunFrames(2);
 		Input.SetMouseButton(0, false);
+		GameHost.RunFrames(2);
+	}
+
+	// A press of a key of the device (Escape is its back button).
+	public static void Press(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		GameHost.RunFrames(1);
+		Input.SetKey(key, false);
 		GameHost.RunFrames(2);
 	}
 

@@ -34,6 +34,27 @@ public class UITests
 	}
 
 	[Fact]
+	public void EscapeGoesBackOnAMenuScreenAndAsksToExitOnTheFirst()
+	{
+		TestData.BootPastTutorials();
+		GUILandingScreen landing = GUILandingScreen.instance;
+		Assert.True(landing.gameObject.activeSelf);
+
+		TestData.Click(landing.button_options);
+		Assert.True(GUIOptionsScreen.instance.gameObject.activeSelf);
+		TestData.Press(KeyCode.Escape);
+		Assert.True(landing.gameObject.activeSelf);
+		Assert.False(GUIOptionsScreen.instance.gameObject.activeSelf);
+		Assert.False(DialogManager.instance.IsDialogActive());
+
+		TestData.Press(KeyCode.Escape);
+		Assert.True(DialogManager.instance.IsDialogActive());
+		TestData.Press(KeyCode.Escape);
+		Assert.False(DialogManager.instance.IsDialogActive());
+		Assert.True(landing.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void TwoButtonDialogCallsTheCallbackOfTheButtonClicked()
 	{
 		TestData.Boot();
