@@ -145,9 +145,24 @@ public class GUIHudScreen : GUIScreenBase
 			activeInputs.Add(new ActiveInputData(input.trickInput.prefab == null ? null : AssetManager.GetAsset<Transform>(input.trickInput.prefab, false), input));
 		}
 
+		// A run teaches each kind of input in its line until that kind's tutorial rule is complete;
+		// the standard kind is taught by the first tutorial.
+		ProgressionManager progression = ProgressionManager.instance;
+		isDoingStandardTutorial = HasInput(TrickInputType.Standard) && !progression.IsTutorial1AComplete();
+		isDoingCashTutorial = HasInput(TrickInputType.Bonus_Cash) && !progression.IsCashInputTutorialComplete();
+		isDoingLongTutorial = HasInput(TrickInputType.Long_Hold) && !progression.IsLongInputTutorialComplete();
+		isDoingComboTutorial = HasInput(TrickInputType.Rapid_Tap) && !progression.IsComboInputTutorialComplete();
+		isDoingBailTutorial = HasInput(TrickInputType.DisableBails) && !progression.IsBailTutorialComplete();
+		isDoingOptionalTutorial = HasInput(TrickInputType.Standard_Optional) && !progression.IsOptionalInputTutorialComplete();
+
 		// The event's maximum is every input perfect, shortened by Tuning_ScoreVariance.
 		float maxScore = GameManager.activeEvent != null ? GameManager.activeEvent.maxScore / GameManager.tuningData.Tuning_ScoreVariance : 0.0f;
 		pointsPerInput = activeInputs.Count == 0 ? 0.0f : maxScore / activeInputs.Count;
+	}
+
+	bool HasInput(TrickInputType type)
+	{
+		return activeInputs.Exists(input => input.inputData.trickInput.inputType == type);
 	}
 
 	void Update()

@@ -79,6 +79,7 @@ public class GUIPersistentScreen : GUIScreenBase
 		
 		GUIManager.UpdateBackButton += UpdateBackButton;
 		RPGManager.LevelUpdatedEvent += UpdateNotifications;
+		UpdateBackButton();
 	}
 	
 	public void OnBtnStatInfoClicked(MUIElement elem)
