@@ -22,6 +22,7 @@ public class RPGManager : Saveable
 
 	private static int _xp = 0;
 	private static int _energy = 0;
+	private static int _tuneUps = 0;
 	private static float _cashMultiplier = 1.0f;
 	private static float[] stats = new float[(int)RPGStatType.NUM_STATS];
 	private static Dictionary<int, int> characterLevels = new Dictionary<int, int>();
@@ -31,7 +32,6 @@ public class RPGManager : Saveable
 
 	public static int level = 1;
 	public static int lastLevel = 1;
-	public static int tuneUps = 0;
 	public static int freeTuneUpIncentive = 0;
 	public static int totalAppStartCount = 0;
 	public static int realStoreDiscountDealsCount = 0;
@@ -123,6 +123,18 @@ public class RPGManager : Saveable
 	}
 
 	#endregion
+
+	// Tune-ups waiting to be used; a change is shown with the stats.
+	public static int tuneUps
+	{
+		get { return _tuneUps; }
+		set
+		{
+			_tuneUps = value;
+			if (StatsUpdatedEvent != null)
+				StatsUpdatedEvent();
+		}
+	}
 
 	#region energy
 

@@ -1,6 +1,7 @@
 // Stand-in for the Prime31 Google billing and Facebook plug-ins. Billing is not rebuilt and answers
-// unpaid: a purchase ends in purchaseFailedEvent and the inventory holds no purchases. Only test
-// code may set the store to paid (GoogleIAB.testStoreAnswersPaid). Facebook does nothing and logs.
+// unpaid: a purchase ends, a frame later, in purchaseFailedEvent and the inventory holds no
+// purchases. Only test code may set the store to paid (GoogleIAB.testStoreAnswersPaid). Facebook
+// does nothing and logs.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -49,17 +50,42 @@ namespace Prime31
 
 		public static void init(string publicKey) { GoogleIABManager.Supported(); }
 
+		// The store answers a purchase in a later frame, once the player has left its screen.
 		public static void purchaseProduct(string sku, string developerPayload)
 		{
-			if (!testStoreAnswersPaid)
+			if (answers == null)
 			{
-				Debug.Log("billing stand-in: " + sku + " not paid");
-				GoogleIABManager.PurchaseFailed("User canceled", 1);
-				return;
+				answers = new GameObject("GoogleIABManager").AddComponent<StoreAnswers>();
+				UnityEngine.Object.DontDestroyOnLoad(answers.gameObject);
 			}
-			GooglePurchase p = new GooglePurchase { productId = sku, orderId = "order." + (++orders), developerPayload = developerPayload };
-			owned.Add(p);
-			GoogleIABManager.Purchased(p);
+			bool paid = testStoreAnswersPaid;
+			answers.pending.Add(() =>
+			{
+				if (!paid)
+				{
+					Debug.Log("billing stand-in: " + sku + " not paid");
+					GoogleIABManager.PurchaseFailed("User canceled", 1);
+					return;
+				}
+				GooglePurchase p = new GooglePurchase { productId = sku, orderId = "order." + (++orders), developerPayload = developerPayload };
+				owned.Add(p);
+				GoogleIABManager.Purchased(p);
+			});
+		}
+
+		static StoreAnswers answers;
+
+		class StoreAnswers : MonoBehaviour
+		{
+			internal readonly List<Action> pending = new List<Action>();
+
+			void Update()
+			{
+				Action[] due = pending.ToArray();
+				pending.Clear();
+				foreach (Action answer in due)
+					answer();
+			}
 		}
 
 		public static void consumeProduct(string sku)

@@ -29,7 +29,11 @@ static class TestData
 	// Boots a player who has played the tutorials: the menu opens on the landing screen.
 	public static void BootPastTutorials()
 	{
-		string folder = NewFolder();
+		BootPastTutorials(NewFolder());
+	}
+
+	public static void BootPastTutorials(string folder)
+	{
 		Boot(folder);
 		foreach (int tutorialRule in new[] { 539672958, 856264343, 127277774 })
 			ProgressionManager.instance.CompleteRule(tutorialRule);
