@@ -57,8 +57,6 @@ public class GUICharacterPurchaseScreen : GUIScreenBase {
 	}
 
 	protected void Start() {
-		button_cash.SetClickCallback(UpgradeCashClicked);
-		button_gold.SetClickCallback(UpgradeGoldClicked);
 		button_back.SetClickCallback(delegate(MUIElement elem) {
 			GUIManager.BackButtonClicked();
 		});
@@ -77,6 +75,11 @@ public class GUICharacterPurchaseScreen : GUIScreenBase {
 			{ GameManager.skaterAnimationController.Shell_Purchase_Character = true; }
 
 			button_gold.gameObject.SetActive(true);
+
+			// A skater not owned yet is bought; an owned one is upgraded.
+			bool isOwned = characterEntry.IsOwned();
+			button_cash.SetClickCallback(isOwned ? new MUICallback(UpgradeCashClicked) : CashClicked);
+			button_gold.SetClickCallback(isOwned ? new MUICallback(UpgradeGoldClicked) : GoldClicked);
 
 			int charLevel = RPGManager.GetCharacterLevel(characterEntry.id);
 			int playerLevelNeeded = charLevel * GameManager.tuningData.Character_LevelBaseCurrencyUnlockMulti;

@@ -1,8 +1,9 @@
 /*
  * Fills an MUIList on the same object once the master object is initialized. InitList reads the
  * entries field of the JSON data at listDataPath through reflection and asks each referenced
- * ListEntryData to build its element. It adds only the elements that return a transform and stores
- * those references on the list. Later re-enables flag a refresh that LateUpdate runs once.
+ * ListEntryData to build its element. It adds only the elements that return a transform, stores
+ * those references on the list and refreshes them in place. Later re-enables flag a refresh that
+ * LateUpdate runs once.
  */
 using UnityEngine;
 using System.Collections;
@@ -53,6 +54,8 @@ public class ListInitializer : MonoBehaviour
 			}
 		}
 		list.SetCustomData(usedEntries.ToArray());
+		// An entry's look can depend on its place in the list (the selected page), known only now.
+		ListEntryData.RefreshEntries(list);
 	}
 	
 	public void OnEnable()

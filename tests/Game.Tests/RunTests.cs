@@ -112,4 +112,19 @@ public class RunTests
 		RunUntil(() => InventoryManager.instance.baseCurrency > cash);
 		Assert.True(RPGManager.xp > xp);
 	}
+
+	[Fact]
+	public void RunThatPassesALevelReachesItsResultsAndPays()
+	{
+		GUIHudScreen hud = StartRun("three_taps_event");
+		RPGManager.xp = RPGManager.ConvertLevelToXP(2) - 1;
+		int cash = InventoryManager.instance.baseCurrency;
+		hud.AutoPlay = true;
+
+		RunUntil(() => Object.FindObjectOfType(typeof(GUIResultsScreen)) != null);
+		TestData.Click(new Vector3(Screen.width / 2, Screen.height / 2, 0));
+		RunUntil(() => InventoryManager.instance.baseCurrency > cash);
+		Assert.True(RPGManager.level >= 2);
+		Assert.True(RPGManager.hasJustLeveledUp);
+	}
 }

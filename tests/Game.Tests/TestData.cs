@@ -26,7 +26,8 @@ static class TestData
 		Boot(NewFolder());
 	}
 
-	// Boots a player who has played the tutorials: the menu opens on the landing screen.
+	// Boots a player who has played the tutorials (and bought the first board, which the deck shop
+	// teaches): the menu opens on the landing screen.
 	public static void BootPastTutorials()
 	{
 		BootPastTutorials(NewFolder());
@@ -35,7 +36,7 @@ static class TestData
 	public static void BootPastTutorials(string folder)
 	{
 		Boot(folder);
-		foreach (int tutorialRule in new[] { 539672958, 856264343, 127277774 })
+		foreach (int tutorialRule in new[] { 539672958, 856264343, 127277774, 473903341 })
 			ProgressionManager.instance.CompleteRule(tutorialRule);
 		SaveDataInterface.Save();
 		Boot(folder);
