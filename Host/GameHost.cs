@@ -65,7 +65,7 @@ public static class GameHost
 	}
 
 	// The scene the preloader hands over to: the main camera, the boot root with the game's saved
-	// systems, and the game's and the UI's managers (prefabs of the game).
+	// systems and its debug menu, and the game's and the UI's managers (prefabs of the game).
 	static void BuildMain()
 	{
 		GameObject camera = new GameObject("Main Camera", typeof(Camera), typeof(Animation), typeof(CameraFX), typeof(Bloom), typeof(Fisheye));
@@ -75,6 +75,7 @@ public static class GameHost
 		master.AddComponent<MasterObject>();
 		foreach (Type system in new[] { typeof(SystemIdentifier), typeof(AnalyticsManager), typeof(EquipmentManager), typeof(SimpleInventoryManager), typeof(ChallengeManager), typeof(RPGManager), typeof(DayCounter), typeof(MusicManager), typeof(PlayerIOClientDBManager), typeof(ProgressionManager), typeof(LocalNotificationManager), typeof(SimpleBundleManager), typeof(InterstitialManager), typeof(SocialManager), typeof(ReviewManager) })
 			new GameObject(system.Name, system).transform.parent = master.transform;
+		((GameObject)UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Debug Menu"))).transform.parent = master.transform;
 
 		UnityEngine.Object.Instantiate(Resources.Load("Prefabs/Game Manager"));
 		UnityEngine.Object.Instantiate(Resources.Load("Prefabs/GUI Manager"));

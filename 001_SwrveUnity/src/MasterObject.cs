@@ -41,7 +41,8 @@ public class MasterObject : MonoBehaviour
 	/*
 	================
 	Start
-	Readies every Saveable: Init, then AddDefaults, then the saved values are loaded into them.
+	Readies every Saveable: Init, then AddDefaults, then the saved values are loaded into them;
+	then the debug menu.
 	================
 	*/
 	void Start()
@@ -55,5 +56,9 @@ public class MasterObject : MonoBehaviour
 
 		SaveDataInterface.Load();
 		initialized = true;
+
+		// The debug menu lists what the readied systems hold (a release build destroys it).
+		if (DebugMenu.instance != null)
+			DebugMenu.instance.Init();
 	}
 }

@@ -29,6 +29,7 @@ namespace UnityEngine
 		static readonly HttpClient http = new HttpClient();
 		readonly Task<byte[]> task;
 		string failure;
+		long expected, receivedBytes;
 		AssetBundle bundle;
 		public string url { get; private set; }
 		public Dictionary<string, string> responseHeaders { get; private set; } = new Dictionary<string, string>();
@@ -60,10 +61,22 @@ namespace UnityEngine
 						foreach (var h in headers)
 							if (!request.Headers.TryAddWithoutValidation(h.Key, h.Value) && request.Content != null)
 								request.Content.Headers.TryAddWithoutValidation(h.Key, h.Value);
-					HttpResponseMessage response = await http.SendAsync(request);
+					HttpResponseMessage response = await http.SendAsync(request, HttpCompletionOption.ResponseHeadersRead);
 					responseHeaders = response.Headers.Concat(response.Content.Headers).ToDictionary(h => h.Key.ToUpperInvariant(), h => string.Join(",", h.Value));
 					responseHeaders["STATUS"] = "HTTP/1.1 " + (int)response.StatusCode + " " + response.ReasonPhrase;
-					body = await response.Content.ReadAsByteArrayAsync();
+					expected = response.Content.Headers.ContentLength ?? 0;
+					MemoryStream received = new MemoryStream();
+					using (Stream stream = await response.Content.ReadAsStreamAsync())
+					{
+						byte[] buffer = new byte[8192];
+						int count;
+						while ((count = await stream.ReadAsync(buffer, 0, buffer.Length)) > 0)
+						{
+							received.Write(buffer, 0, count);
+							receivedBytes = received.Length;
+						}
+					}
+					body = received.ToArray();
 					if (!response.IsSuccessStatusCode)
 						failure = (int)response.StatusCode + " " + response.ReasonPhrase;
 				}
@@ -82,7 +95,8 @@ namespace UnityEngine
 		}
 
 		public bool isDone { get { return task.IsCompleted; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
+		// The fraction of the body received so far (0 until its length is known).
+		public float progress { get { return isDone ? 1f : expected > 0 ? (float)receivedBytes / expected : 0f; } }
 		public float uploadProgress { get { return isDone ? 1f : 0f; } }
 		public int bytesDownloaded { get { return isDone ? bytes.Length : 0; } }
 		public string error { get { return isDone ? failure : null; } }

@@ -31,15 +31,8 @@ public class PurchaseTests
 	public void PaidPurchaseWhoseReceiptTheVerifierRefusesGrantsNothing()
 	{
 		TestData.Boot();
-		System.Net.Sockets.TcpListener probe = new System.Net.Sockets.TcpListener(System.Net.IPAddress.Loopback, 0);
-		probe.Start();
-		int port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
-		probe.Stop();
-		using System.Net.HttpListener verifier = new System.Net.HttpListener();
-		verifier.Prefixes.Add("http://127.0.0.1:" + port + "/");
-		verifier.Start();
-		verifier.BeginGetContext(result => { var context = verifier.EndGetContext(result); context.Response.StatusCode = 403; context.Response.Close(); }, null);
-		MasterObject.build.receiptVerifierDev = "http://127.0.0.1:" + port + "/verify";
+		using LocalServer verifier = new LocalServer(LocalServer.FreePort(), path => new System.Collections.Generic.KeyValuePair<int, byte[]>(403, new byte[0]));
+		MasterObject.build.receiptVerifierDev = verifier.url + "verify";
 		int gold = InventoryManager.instance.premiumCurrency;
 
 		Prime31.GoogleIAB.testStoreAnswersPaid = true;

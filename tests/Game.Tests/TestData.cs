@@ -1,4 +1,10 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Threading;
+using System.Threading.Tasks;
 using UnityEngine;
 using Xunit;
 
@@ -12,10 +18,13 @@ static class TestData
 		return path;
 	}
 
-	// Starts the game as the Host does and runs frames until it shows the menu.
-	public static void Boot(string folder)
+	// Starts the game as the Host does and runs frames until it shows the menu; settings, when
+	// given, change the shipped data (server addresses, the build's type) before the first frame.
+	public static void Boot(string folder, Action settings = null)
 	{
 		GameHost.Start(folder);
+		if (settings != null)
+			settings();
 		for (int i = 0; i < 600 && !(GameManager.instance != null && GameManager.instance.IsMenu()); i++)
 			GameHost.RunFrames(1);
 		Assert.True(GameManager.instance.IsMenu());
@@ -33,13 +42,13 @@ static class TestData
 		BootPastTutorials(NewFolder());
 	}
 
-	public static void BootPastTutorials(string folder)
+	public static void BootPastTutorials(string folder, Action settings = null)
 	{
-		Boot(folder);
+		Boot(folder, settings);
 		foreach (int tutorialRule in new[] { 539672958, 856264343, 127277774, 473903341 })
 			ProgressionManager.instance.CompleteRule(tutorialRule);
 		SaveDataInterface.Save();
-		Boot(folder);
+		Boot(folder, settings);
 	}
 
 	// A tap with the mouse at a point of the screen, or on a widget of the UI.
@@ -65,5 +74,54 @@ static class TestData
 	public static void Click(Component widget)
 	{
 		Click(MUISystem.instance.camera.WorldToScreenPoint(widget.transform.position));
+	}
+}
+
+// A web server on 127.0.0.1 that a test starts: it answers each request with the handler's status
+// and body. With hold set, a body's second half waits until the test releases it.
+sealed class LocalServer : IDisposable
+{
+	readonly HttpListener listener = new HttpListener();
+	public readonly string url;
+	public readonly ManualResetEventSlim released = new ManualResetEventSlim(true);
+
+	public static int FreePort()
+	{
+		TcpListener probe = new TcpListener(IPAddress.Loopback, 0);
+		probe.Start();
+		int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+		probe.Stop();
+		return port;
+	}
+
+	public LocalServer(int port, Func<string, KeyValuePair<int, byte[]>> handler)
+	{
+		url = "http://127.0.0.1:" + port + "/";
+		listener.Prefixes.Add(url);
+		listener.Start();
+		Task.Run(async () =>
+		{
+			while (listener.IsListening)
+			{
+				HttpListenerContext context;
+				try { context = await listener.GetContextAsync(); }
+				catch (Exception) { return; }
+				KeyValuePair<int, byte[]> answer = handler(context.Request.Url.AbsolutePath.TrimStart('/'));
+				context.Response.StatusCode = answer.Key;
+				context.Response.ContentLength64 = answer.Value.Length;
+				int half = answer.Value.Length / 2;
+				context.Response.OutputStream.Write(answer.Value, 0, half);
+				context.Response.OutputStream.Flush();
+				released.Wait();
+				context.Response.OutputStream.Write(answer.Value, half, answer.Value.Length - half);
+				context.Response.Close();
+			}
+		});
+	}
+
+	public void Dispose()
+	{
+		released.Set();
+		listener.Close();
 	}
 }
