@@ -7,16 +7,6 @@ using Xunit;
 
 public class DownloadTests
 {
-	static void RunUntil(System.Func<bool> done)
-	{
-		for (int i = 0; i < 1000 && !done(); i++)
-		{
-			GameHost.RunFrames(1);
-			System.Threading.Thread.Sleep(2);
-		}
-		Assert.True(done());
-	}
-
 	static KeyValuePair<int, byte[]> Found(string body)
 	{
 		return new KeyValuePair<int, byte[]>(200, Encoding.UTF8.GetBytes(body));
@@ -27,8 +17,8 @@ public class DownloadTests
 	{
 		Assert.True(GUILandingScreen.instance.screen_download.activeSelf);
 		TestData.Click(GUILandingScreen.instance.button_download);
-		TestData.Click(DialogManager.instance.activeDialog.transform.Find("ok_button"));
-		RunUntil(() => GUIDownloadingScreen.instance.gameObject.activeSelf);
+		TestData.ClickDialog("ok_button");
+		TestData.RunUntil(() => GUIDownloadingScreen.instance.gameObject.activeSelf, true);
 	}
 
 	[Fact]
@@ -44,9 +34,9 @@ public class DownloadTests
 			server.released.Reset();
 			StartDownload();
 			MUIProgressBar bar = GUIDownloadingScreen.instance.bar_downloadPct;
-			RunUntil(() => bar.idealPct > 0f && bar.idealPct < 1f);
+			TestData.RunUntil(() => bar.idealPct > 0f && bar.idealPct < 1f, true);
 			server.released.Set();
-			RunUntil(() => GUILandingScreen.instance.gameObject.activeSelf);
+			TestData.RunUntil(() => GUILandingScreen.instance.gameObject.activeSelf, true);
 		}
 
 		Assert.False(GUILandingScreen.instance.screen_download.activeSelf);
@@ -61,7 +51,7 @@ public class DownloadTests
 		TestData.BootPastTutorials(TestData.NewFolder(), () => MasterObject.build.remoteBundleURL = "http://127.0.0.1:" + port + "/");
 
 		StartDownload();
-		RunUntil(() => DialogManager.instance.IsDialogActive());
+		TestData.RunUntil(() => DialogManager.instance.IsDialogActive(), true);
 		Assert.Equal("Network Error", DialogManager.instance.activeDialog.transform.Find("title").GetComponent<BitmapTextRenderer>().text);
 	}
 

@@ -3,20 +3,6 @@ using Xunit;
 
 public class MenuListTests
 {
-	static void RunUntil(System.Func<bool> done)
-	{
-		for (int i = 0; i < 600 && !done(); i++)
-			GameHost.RunFrames(1);
-		Assert.True(done());
-	}
-
-	// The row of a list on a screen, once it is filled.
-	static Transform Entry(MUIList list, int index)
-	{
-		RunUntil(() => list.GetDynamicLength() > index);
-		return list.GetDynamicElement(index).transform;
-	}
-
 	// Answers the dialogs that a screen shows on its way in: no to offers, OK to notices.
 	static void Dismiss()
 	{
@@ -51,12 +37,12 @@ public class MenuListTests
 		Dismiss();
 		Assert.True(GUIMapScreen.instance.gameObject.activeSelf);
 
-		Transform location = Entry(GUIMapScreen.instance.list, 0);
+		Transform location = TestData.ListEntry(GUIMapScreen.instance.list, 0);
 		Click(location, "screen_unlocked/button_ladder");
 		Assert.Equal(EventCategory.Ladder, GameManager.activeEventCategory);
 		Assert.Equal("location1_ladder_final", GameManager.activeEvent.entry.displayName);
 		Click(location, "screen_unlocked/button_play");
-		RunUntil(() => Object.FindObjectOfType(typeof(GUIWarmupScreen)) != null);
+		TestData.RunUntil(() => Object.FindObjectOfType(typeof(GUIWarmupScreen)) != null);
 		Assert.Equal("location1_ladder_final", GameManager.activeEvent.entry.displayName);
 	}
 
@@ -66,15 +52,15 @@ public class MenuListTests
 		OpenMainMenu();
 		TestData.Click(GUIMainMenuScreen.instance.button_skater);
 		Dismiss();
-		Transform skaters = Entry(GUICharacterScreen.instance.list, 0);
+		Transform skaters = TestData.ListEntry(GUICharacterScreen.instance.list, 0);
 		CharacterEntry second = JsonManager.GetItem<CharacterEntry>(Util.ReferenceToUint("second_skater"));
 		int gold = InventoryManager.instance.premiumCurrency;
 
 		Click(skaters, "button1");
 		Assert.True(GUICharacterPurchaseScreen.instance.gameObject.activeSelf);
 		TestData.Click(GUICharacterPurchaseScreen.instance.button_gold);
-		TestData.Click(DialogManager.instance.activeDialog.transform.Find("ok_button"));
-		TestData.Click(DialogManager.instance.activeDialog.transform.Find("ok_button"));
+		TestData.ClickDialog("ok_button");
+		TestData.ClickDialog("ok_button");
 		Assert.Equal(gold - second.premiumCurrencyCost, InventoryManager.instance.premiumCurrency);
 		Assert.Equal((int)second.item, EquipmentManager.instance.GetSlot(GameManager.slot_Character));
 		Assert.True(GUICharacterScreen.instance.gameObject.activeSelf);
@@ -83,7 +69,7 @@ public class MenuListTests
 		Click(skaters, "button2");
 		TestData.Click(GUICharacterPurchaseScreen.instance.button_gold);
 		Assert.True(DialogManager.instance.IsDialogActive());
-		TestData.Click(DialogManager.instance.activeDialog.transform.Find("cancel_button"));
+		TestData.ClickDialog("cancel_button");
 		Assert.Equal(gold, InventoryManager.instance.premiumCurrency);
 		Assert.Equal(0, InventoryManager.instance.GetItemCount(Util.ReferenceToUint("third_character")));
 		Assert.Equal((int)second.item, EquipmentManager.instance.GetSlot(GameManager.slot_Character));
@@ -97,7 +83,7 @@ public class MenuListTests
 		Dismiss();
 		GUIDeckShopCollectionScreen shop = GUIDeckShopCollectionScreen.instance;
 		TestData.Click(shop.button_downtown);
-		Transform collection = Entry(shop.list, 0);
+		Transform collection = TestData.ListEntry(shop.list, 0);
 		EquippableEntry board = JsonManager.GetItem<EquippableEntry>(Util.ReferenceToUint("downtown_deck"));
 		int cash = InventoryManager.instance.baseCurrency;
 
@@ -105,7 +91,7 @@ public class MenuListTests
 		TestData.Click(GUIBoardPurchaseScreen.instance.button_cash);
 		Assert.Equal(cash - board.baseCurrencyCost, InventoryManager.instance.baseCurrency);
 		Assert.Equal((int)board.item, EquipmentManager.instance.GetSlot(GameManager.slot_Board));
-		RunUntil(() => GUICollectionCompleteScreen.instance.gameObject.activeSelf);
+		TestData.RunUntil(() => GUICollectionCompleteScreen.instance.gameObject.activeSelf);
 	}
 
 	[Fact]
@@ -114,14 +100,14 @@ public class MenuListTests
 		OpenMainMenu();
 		TestData.Click(GUIMainMenuScreen.instance.button_customize);
 		Dismiss();
-		Transform stickers = Entry(GUICustomizeScreen.instance.list, 0);
+		Transform stickers = TestData.ListEntry(GUICustomizeScreen.instance.list, 0);
 		StickerEntry sticker = JsonManager.GetItem<StickerEntry>(Util.ReferenceToUint("sticker_star"));
 		int cash = InventoryManager.instance.baseCurrency;
 
 		Click(stickers, "button0");
 		Assert.True(GUIStickerPurchaseScreen.instance.gameObject.activeSelf);
 		TestData.Click(GUIStickerPurchaseScreen.instance.button_cash);
-		TestData.Click(DialogManager.instance.activeDialog.transform.Find("ok_button"));
+		TestData.ClickDialog("ok_button");
 
 		Assert.Equal(cash - sticker.baseCurrencyCost, InventoryManager.instance.baseCurrency);
 		Assert.Equal((int)sticker.item, EquipmentManager.instance.GetSlot(GameManager.slot_Sticker1));

@@ -15,30 +15,15 @@ public class RunTests
 		GameManager.activeEvent = new EventInfo(JsonManager.GetItem<TrickEventEntry>(Util.ReferenceToUint(eventName)));
 		GameManager.instance.StartGame();
 
-		RunUntil(() => Object.FindObjectOfType(typeof(GUIWarmupScreen)) != null);
+		TestData.RunUntil(() => Object.FindObjectOfType(typeof(GUIWarmupScreen)) != null);
 		TestData.Click(new Vector3(Screen.width / 2, Screen.height / 2, 0));
-		RunUntil(() => GameManager.instance.IsGameplay());
+		TestData.RunUntil(() => GameManager.instance.IsGameplay());
 		return GUIHudScreen.instance;
-	}
-
-	static void RunUntil(System.Func<bool> done)
-	{
-		for (int i = 0; i < 1000 && !done(); i++)
-			GameHost.RunFrames(1);
-		Assert.True(done());
 	}
 
 	static void RunUntil(GUIHudScreen hud, float runTime)
 	{
-		RunUntil(() => hud.runTime >= runTime - 0.02f);
-	}
-
-	static void Tap()
-	{
-		Input.SetMouseButton(0, true);
-		GameHost.RunFrames(1);
-		Input.SetMouseButton(0, false);
-		GameHost.RunFrames(1);
+		TestData.RunUntil(() => hud.runTime >= runTime - 0.02f);
 	}
 
 	[Fact]
@@ -48,12 +33,12 @@ public class RunTests
 		GameManager gm = GameManager.instance;
 
 		RunUntil(hud, 1.9f);
-		Tap();
+		TestData.Tap();
 		float perfect = gm.score;
 		RunUntil(hud, 3.4f);
-		Tap();
+		TestData.Tap();
 		float early = gm.score - perfect;
-		RunUntil(() => !gm.IsGameplay());
+		TestData.RunUntil(() => !gm.IsGameplay());
 
 		Assert.Equal(1, gm.perfectInputs);
 		Assert.Equal(1, gm.earlyInputs);
@@ -69,7 +54,7 @@ public class RunTests
 		for (int i = 0; i < GameManager.tuningData.Input_NumBadInputsBeforeBail; i++)
 		{
 			Assert.False(hud.bailed);
-			Tap();
+			TestData.Tap();
 		}
 
 		Assert.True(hud.bailed);
@@ -105,11 +90,11 @@ public class RunTests
 		int xp = RPGManager.xp;
 		hud.AutoPlay = true;
 
-		RunUntil(() => Object.FindObjectOfType(typeof(GUIResultsScreen)) != null);
+		TestData.RunUntil(() => Object.FindObjectOfType(typeof(GUIResultsScreen)) != null);
 		Assert.True(GameManager.instance.score >= GameManager.activeEvent.score);
 		Assert.Equal(3, GameManager.instance.perfectInputs);
 		TestData.Click(new Vector3(Screen.width / 2, Screen.height / 2, 0));
-		RunUntil(() => InventoryManager.instance.baseCurrency > cash);
+		TestData.RunUntil(() => InventoryManager.instance.baseCurrency > cash);
 		Assert.True(RPGManager.xp > xp);
 	}
 
@@ -121,9 +106,9 @@ public class RunTests
 		int cash = InventoryManager.instance.baseCurrency;
 		hud.AutoPlay = true;
 
-		RunUntil(() => Object.FindObjectOfType(typeof(GUIResultsScreen)) != null);
+		TestData.RunUntil(() => Object.FindObjectOfType(typeof(GUIResultsScreen)) != null);
 		TestData.Click(new Vector3(Screen.width / 2, Screen.height / 2, 0));
-		RunUntil(() => InventoryManager.instance.baseCurrency > cash);
+		TestData.RunUntil(() => InventoryManager.instance.baseCurrency > cash);
 		Assert.True(RPGManager.level >= 2);
 		Assert.True(RPGManager.hasJustLeveledUp);
 	}

@@ -3,21 +3,6 @@ using Xunit;
 
 public class StoreTests
 {
-	static void RunUntil(System.Func<bool> done)
-	{
-		for (int i = 0; i < 600 && !done(); i++)
-			GameHost.RunFrames(1);
-		Assert.True(done());
-	}
-
-	// The first row of the list on a screen, once its list initializer has filled it.
-	static Transform FirstEntry(GUIScreenBase screen)
-	{
-		MUIList list = screen.GetComponentInChildren<MUIList>();
-		RunUntil(() => list.GetDynamicLength() > 0);
-		return list.GetDynamicElement(0).transform;
-	}
-
 	[Fact]
 	public void CashStoreListsItsPacksAndAPaidPackAddsItsCash()
 	{
@@ -25,7 +10,7 @@ public class StoreTests
 		int cash = InventoryManager.instance.baseCurrency;
 		TestData.Click(GUIPersistentScreen.instance.button_cash);
 		TestData.Click(GUICurrencyStoreScreen.instance.button_cash);
-		Transform packs = FirstEntry(GUICashStoreScreen.instance);
+		Transform packs = TestData.ListEntry(GUICashStoreScreen.instance.GetComponentInChildren<MUIList>(), 0);
 		Assert.True(packs.Find("button1").gameObject.activeSelf);
 		Assert.False(packs.Find("button2").gameObject.activeSelf);
 
@@ -49,9 +34,9 @@ public class StoreTests
 		TestData.Click(GUIPersistentScreen.instance.button_cash);
 		TestData.Click(GUICurrencyStoreScreen.instance.button_gold);
 
-		TestData.Click(FirstEntry(GUIGoldStoreScreen.instance).Find("button"));
+		TestData.Click(TestData.ListEntry(GUIGoldStoreScreen.instance.GetComponentInChildren<MUIList>(), 0).Find("button"));
 		Assert.True(DialogManager.instance.IsDialogActive());
-		TestData.Click(DialogManager.instance.activeDialog.transform.Find("cancel_button"));
+		TestData.ClickDialog("cancel_button");
 		Assert.False(DialogManager.instance.IsDialogActive());
 		Assert.Equal(gold, InventoryManager.instance.premiumCurrency);
 	}
@@ -86,7 +71,7 @@ public class StoreTests
 		TestData.BootPastTutorials();
 		TestData.Click(GUIPersistentScreen.instance.button_boosts);
 		TestData.Click(GUITuneUpScreen.instance.button_small);
-		TestData.Click(DialogManager.instance.activeDialog.transform.Find("ok_button"));
+		TestData.ClickDialog("ok_button");
 
 		Assert.Equal(GameManager.tuningData.Time_TuneUpDurationSmall, RPGManager.tuneUps);
 		Assert.Equal(RPGManager.tuneUps.ToString(), GUIPersistentScreen.instance.text_boosts.text);

@@ -51,6 +51,41 @@ static class TestData
 		Boot(folder, settings);
 	}
 
+	// Runs frames until done holds; with realTime each frame waits a moment, for a server's answer.
+	public static void RunUntil(Func<bool> done, bool realTime = false)
+	{
+		for (int i = 0; i < 2000 && !done(); i++)
+		{
+			GameHost.RunFrames(1);
+			if (realTime)
+				Thread.Sleep(2);
+		}
+		Assert.True(done());
+	}
+
+	// A row of a list, once the list is filled that far.
+	public static Transform ListEntry(MUIList list, int index)
+	{
+		RunUntil(() => list.GetDynamicLength() > index);
+		return list.GetDynamicElement(index).transform;
+	}
+
+	// A tap with the mouse where it is.
+	public static void Tap()
+	{
+		Input.SetMouseButton(0, true);
+		GameHost.RunFrames(1);
+		Input.SetMouseButton(0, false);
+		GameHost.RunFrames(1);
+	}
+
+	// A button of the dialog on screen, once one shows.
+	public static void ClickDialog(string button)
+	{
+		RunUntil(() => DialogManager.instance.IsDialogActive());
+		Click(DialogManager.instance.activeDialog.transform.Find(button));
+	}
+
 	// A tap with the mouse at a point of the screen, or on a widget of the UI.
 	public static void Click(Vector3 screenPoint)
 	{
