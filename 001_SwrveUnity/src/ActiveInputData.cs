@@ -73,7 +73,7 @@ public class ActiveInputData
         }
         else
         {
-            this.base_holdMovementTime = inputData.holdMovementTime * GameManager.activeTrickLine.playSpeed;
+            this.base_holdMovementTime = inputData.holdMovementTime / GameManager.activeTrickLine.playSpeed;
         }
         this.startTime = this.base_time - inputData.trickInput.WindowLength;
         this.sweetStartTime = this.base_time - GameManager.tuningData.Inpt_Sweet;
