@@ -24,7 +24,7 @@ public class Animating_Texture_Script : MonoBehaviour
 
         index = (index + startFrame) % (uvAnimationTileX * uvAnimationTileY);
 
-        index = Mathf.Max(0, Mathf.Min((uvAnimationTileX * uvAnimationTileY) - 1, index));
+        index = Mathf.Floor(Mathf.Max(0, Mathf.Min((uvAnimationTileX * uvAnimationTileY) - 1, index)));
 
 
         // Size of every tile
@@ -32,7 +32,7 @@ public class Animating_Texture_Script : MonoBehaviour
 
         // split into horizontal and vertical index
         float uIndex = index % uvAnimationTileX;
-        float vIndex = index / uvAnimationTileX;
+        float vIndex = Mathf.Floor(index / uvAnimationTileX);
 
         // build offset
         // v coordinate is the bottom of the image in opengl so we need to invert.
