@@ -130,7 +130,7 @@ public class AssetManager : MonoBehaviour {
 	/// </summary>
 	static protected object GetAsset<T>(T obj, string name, System.Type type) where T : Object {
 		if (obj == null && loadedAssets.ContainsKey(name)) {
-			if (loadedAssets[name].GetType() == typeof(GameObject) && typeof(T) == typeof(Transform)) {
+			if (loadedAssets[name] != null && loadedAssets[name].GetType() == typeof(GameObject) && typeof(T) == typeof(Transform)) {
 				GameObject go = ((GameObject)loadedAssets[name]);
 				obj = go.transform as T;
 			}
@@ -202,7 +202,7 @@ public class AssetManager : MonoBehaviour {
 				string trans = name.Substring(index + 1);
 				name = name.Substring(0, index);
 				if (assets.ContainsKey(name)) {
-					obj = assets[name] as T;
+					obj = (assets[name] is GameObject ? (Object)((GameObject)assets[name]).transform : assets[name]) as T;
 				}
 				obj = GetAsset(obj, name, typeof(T)) as T;
 
