@@ -1047,8 +1047,8 @@ public class BitmapText
 
         if (styleList != null)
         {
-            styleList[styleList.Count - 1].from = (offset - (styleList.Count - 1) * 9);
-            styleList[styleList.Count - 1].to = (text.Length - (styleList.Count - 1) * 9);
+            styleList[styleList.Count - 1].from = (offset - depth);
+            styleList[styleList.Count - 1].to = (text.Length - depth);
             return styleList.ToArray();
         }
 
@@ -1203,7 +1203,7 @@ public class TextStyle
         }
         else
         {
-            style.color = new float[3];
+            color = new float[3];
         }
         leading = style.leading;
         tracking = style.tracking;
