@@ -48,6 +48,8 @@ public class BundleDescription
 	public BundleDescription(string name, BundleType type)
 	{
 		this.name = name;
+		containedAssets = new List<string>();
+		assetNames = new List<string>();
 		this.loadedBundle = null;
 		this.type = type;
 		this.loading = false;
@@ -56,6 +58,8 @@ public class BundleDescription
 	public BundleDescription(string levelName, string levelPath)
 	{
 		this.name = levelName;
+		containedAssets = new List<string>();
+		assetNames = new List<string>();
 		this.loadedBundle = null;
 		if (levelPath.EndsWith(".mp3"))
 		{
