@@ -79,6 +79,7 @@ public class CameraFX : MonoBehaviour
 		adjustedPos.y = (adjustedPos.y - 0.5f) * 2;
 
 		Vector3 fisheyeDelta = viewportPos;
+		fisheyeDelta.z = 0;
 		fisheyeDelta.x = (1.0f - (adjustedPos.y * adjustedPos.y)) * y * adjustedPos.x;
 		fisheyeDelta.y = (1.0f - (adjustedPos.x * adjustedPos.x)) * x * adjustedPos.y;
 
