@@ -177,7 +177,7 @@ public class CharacterBuilder : MonoBehaviour
             GeneratedPlugin.DebugLogError("MISSING PREFAB: " + skinRef.name);
             return;
         }
-        AddModelFromPrefab(asset as Transform, materials, transforms, bones);
+        AddModelFromPrefab(((GameObject)asset).transform, materials, transforms, bones);
     }
 
     public void AddModelFromPrefab(Transform prefab, List<Material> materials, Transform[] transforms, List<Transform> bones)
