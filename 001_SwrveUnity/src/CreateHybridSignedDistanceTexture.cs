@@ -13,11 +13,13 @@ public class CreateHybridSignedDistanceTexture : MonoBehaviour
         {
             GeneratedPlugin.DebugLogError("width needs to be the same");
             enabled = false;
+            return;
         }
         if (signedDistanceTexture.height != normalMippedTexture.height)
         {
             GeneratedPlugin.DebugLogError("height needs to be the same");
             enabled = false;
+            return;
         }
 
         normalMippedTexture.SetPixels(signedDistanceTexture.GetPixels(0), 0);
