@@ -217,7 +217,7 @@ public class StickerEntry : EquippableEntry {
 		
 		replacements["button"] = new MUIButton.ButtonReplacementData(StickerClickedCallback, this);
 		
-		if (owned) {
+		if (!owned) {
 			replacements["text_cashprice"] = (baseCurrencyCost > 0 ? ("}" + baseCurrencyCost.ToString("N0")) : string.Empty);
 			replacements["text_goldprice"] = (premiumCurrencyCost > 0 ? ("{" + premiumCurrencyCost.ToString("N0")) : string.Empty);
 			replacements["text_xp"] = "+" + xp.ToString("N0") + " XP";
