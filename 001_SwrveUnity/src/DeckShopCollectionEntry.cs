@@ -283,7 +283,7 @@ public class DeckShopCollectionEntry : ListEntryData
         foreach(var managedEntry in dictionary.Values)
         {
             DeckShopCollectionEntry collectionEntry = (DeckShopCollectionEntry)managedEntry;
-            if(collectionEntry.bonus_level > maxBonusLevel)
+            if(collectionEntry.bonus == entry.bonus && collectionEntry.bonus_level > maxBonusLevel)
             {
                 maxBonusLevel = collectionEntry.bonus_level;
             }
