@@ -21,6 +21,7 @@ public class DelayedEmitterStart : MonoBehaviour
         if (emitter == null) return;
 
         emitter.emit = false;
+        CancelInvoke("StartEmitter");
         Invoke("StartEmitter", delay);
     }
 
