@@ -65,6 +65,8 @@ public class EncryptedPlayerPrefs
 		// A missing index reads as 0, so the first key is used, and the HasKey test below then
 		// returns false because no check string exists.
 		int keyIndex = PlayerPrefs.GetInt(key + "_used_key");
+		if(keyIndex < 0 || keyIndex >= keys.Length)
+			return false;
 		string keyString = keys[keyIndex];
 		string checkString = Md5(MasterObject.build.bundleIdentifier + " " + DeviceInfo.GetDeviceUDID() + "_" +
 		                         type + "_" + privateKey + "_" + keyString + "_" + value);
