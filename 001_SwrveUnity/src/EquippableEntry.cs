@@ -83,7 +83,7 @@ public class EquippableEntry : SimplePurchasableData
         }
         else if(itemCount == 1)
         {
-            EquipmentManager.instance.equipmentSlots[slot.id].Set((object)item);
+            EquipmentManager.instance.SetSlot(slot.id, item.id);
         }
 		ListEntryData.RefreshEntries(element);
         OnClick();
