@@ -28,6 +28,7 @@ public class GUICharacterPurchaseScreen : GUIScreenBase {
 
 	RPGStatType statOneType;
 	RPGStatType statTwoType = RPGStatType.Down;
+	bool hasStatTwo;
 	#endregion Public Interface
 
 	#region Private Interface
@@ -112,6 +113,8 @@ public class GUICharacterPurchaseScreen : GUIScreenBase {
 					stats[3] = characterEntry.levelProgression[i].stat_tap;
 
 					bool setOne = false;
+					hasStatTwo = false;
+					text_stat_two.SetText("");
 
 					for (int j = 0; j < stats.Length; j++)
 					{
@@ -127,9 +130,12 @@ public class GUICharacterPurchaseScreen : GUIScreenBase {
 							{
 								text_stat_two.SetText("+ " + stats[j].ToString());
 								statTwoType = (RPGStatType)j;
+								hasStatTwo = true;
 							}
 						}
 					}
+
+					image_stat_two.color.a = hasStatTwo ? 1 : 0;
 
 					switch (statOneType)
 					{
@@ -329,8 +335,8 @@ public class GUICharacterPurchaseScreen : GUIScreenBase {
 		IEnumerator statFly1 = DoStatFlyAnim(image_stat_one, statOneType);
 		StartCoroutine(statFly1);
 
-		IEnumerator statFly2 = DoStatFlyAnim(image_stat_two, statTwoType);
-		StartCoroutine(statFly2);
+		IEnumerator statFly2 = hasStatTwo ? DoStatFlyAnim(image_stat_two, statTwoType) : null;
+		if (statFly2 != null) { StartCoroutine(statFly2); }
 
 		while (flyAnimsArePlaying)
 		{
@@ -340,7 +346,7 @@ public class GUICharacterPurchaseScreen : GUIScreenBase {
 			{
 				while(statFly1.MoveNext());
 
-				while(statFly2.MoveNext());
+				while(statFly2 != null && statFly2.MoveNext());
 
 				yield break;
 			}
