@@ -110,25 +110,25 @@ public class GUICustomizeScreen : GUIScreenBase
 			int slot = i + 1;
 			int itemInSlot = GetItemInSlot(slot);
 			MUITextureAsset texture = null;
+			string analyticStr = "None";
 
 			if (itemInSlot > 0)
 			{
 				EquippableSkin skin = JsonManager.GetItem<EquippableSkin>(itemInSlot);
 				texture = AssetManager.GetAsset<MUITextureAsset>(skin.texture);
 
-				string analyticStr = "None";
 				if (texture != null)
 				{
 					++complexity;
 					analyticStr = skin.displayName;
 				}
+			}
 
-				switch (i)
-				{
-					case 0: GameManager.analytic_sticker1 = analyticStr; break;
-					case 1: GameManager.analytic_sticker2 = analyticStr; break;
-					case 2: GameManager.analytic_sticker3 = analyticStr; break;
-				}
+			switch (i)
+			{
+				case 0: GameManager.analytic_sticker1 = analyticStr; break;
+				case 1: GameManager.analytic_sticker2 = analyticStr; break;
+				case 2: GameManager.analytic_sticker3 = analyticStr; break;
 			}
 
 			if (GameManager.stickerSlots != null && i < GameManager.stickerSlots.Count && GameManager.stickerSlots[i] != null)
