@@ -240,8 +240,9 @@ public class GUIDeckShopCollectionScreen : GUIScreenBase
 			{
 				if (t.name.StartsWith("Screen_Board"))
 				{
-					foreach (Transform t2 in t)
+					for (int c = t.childCount - 1; c >= 0; --c)
 					{
+						Transform t2 = t.GetChild(c);
 						t2.parent = null;
 						Pool.Destroy(t2.gameObject);
 					}
@@ -279,7 +280,7 @@ public class GUIDeckShopCollectionScreen : GUIScreenBase
 			this.list.SetPage(0, false);
 			this.list.SetPage(GUIDeckShopCollectionScreen.curPage, true);
 		}
-		else
+		else if (status != null)
 		{
 			text_collection_locked.SetText(Util.GetLocalizedString(468237952, new object[] { Util.GetLocalizedString(status.unlock_name) }));
 		}
