@@ -490,7 +490,7 @@ public class GUIMainMenuScreen : GUIScreenBase
 					CompletedLocation(1811307472, skateparkInfo.entry.reward_for_completion, 4); // nothing else to do
 			}, null);
 		dict["text_reward"] = Util.GetLocalizedString(2089342152, "<#F0CC22>{" + skateparkInfo.entry.reward_for_completion + "<#>");
-		var prefab = AssetManager.GetAsset<Transform>("Location_Downtown_CompletedDialog");
+		var prefab = AssetManager.GetAsset<Transform>("Location_Skatepark_CompletedDialog");
 		var dialogInstance = Pool.Instantiate(prefab, prefab.position, prefab.rotation);
 		DialogManager.instance.DoDialog(dialogInstance, dict);
 
