@@ -21,7 +21,7 @@ public class GUIMapEntryMultiplayerInfoPanel : GUIScreenBase {
         }
         else
         {
-            text += string.Format(" {0:N0} ", timeSpan.TotalHours);
+            text += string.Format(" {0:N0} ", (int)timeSpan.TotalHours);
             text += Util.GetLocalizedString(StringTable.multiplayerTournamentHours);
         }
         this.timerText.SetText(text);
