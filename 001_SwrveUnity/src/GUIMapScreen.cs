@@ -281,10 +281,10 @@ public class GUIMapScreen : GUIScreenBase
 			
 			// get scores with player stats
 			int realTuneUps = RPGManager.tuneUps;
-			RPGManager.tuneUps = 999;
 			RPGManager.GetScoresForEvent(GameManager.activeEvent, true, out playerScoreLow, out playerScoreMedium, out playerScoreHigh);
 			
 			// get scores with max stats
+			RPGManager.tuneUps = 999;
 			RPGManager.GetScoresForEvent(GameManager.activeEvent, false, out tunedUpScoreLow, out tunedUpScoreMedium, out tunedUpScoreHigh);
 			RPGManager.tuneUps = realTuneUps;
 			
@@ -642,6 +642,7 @@ public class GUIMapScreen : GUIScreenBase
 		PlayerIOClientDBManager.clientConnectionFailedEvent -= OnClientConnectionFailedEvent;
 
 		weeklyLadderError = true;
+		gettingLadderData = false;
 	}
 
 	void GetWeeklyLadderData() {
