@@ -296,6 +296,7 @@ public class GUIResultsScreen : GUIScreenBase
 		else
 		{
 			ClearResults();
+			paidToWin = false;
 		}
 	}
 	
