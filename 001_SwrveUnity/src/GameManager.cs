@@ -535,8 +535,8 @@ public class GameManager : MonoBehaviour {
 
 		case GameState.Gameplay :
 			InputEx.ConsumeMouseButtons();
+			Screen.sleepTimeout = SleepTimeout.NeverSleep;
 			if (lastState != GameState.Paused) {
-				Screen.sleepTimeout = SleepTimeout.NeverSleep;
 				GameSounds.PlayClip(GameSounds.instance.runStart);
 				GameInputManager.instance.Reset();
 				StartSkater();
@@ -665,7 +665,7 @@ public class GameManager : MonoBehaviour {
 			break;
 
 		case GameState.Gameplay :
-			Screen.sleepTimeout = SleepTimeout.NeverSleep;
+			Screen.sleepTimeout = SleepTimeout.SystemSetting;
 			break;
 
 		case GameState.InitializeGameplay :
@@ -1265,6 +1265,7 @@ public class GameManager : MonoBehaviour {
 	public void GotoMainMenu() {
 		if (state == GameState.ResultsScreen || state == GameState.Paused) {
 			GUIMainMenuScreen.justExitedGameplay = true;
+			startingGame = false;
 			nextState = GameState.GameplayToLoading;
 		}
 	}

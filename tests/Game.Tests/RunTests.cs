@@ -72,12 +72,14 @@ public class RunTests
 		TestData.Press(KeyCode.Escape);
 		Assert.True(GameManager.instance.IsPaused());
 		Assert.True(GUIPauseScreen.instance.gameObject.activeSelf);
+		Assert.Equal(SleepTimeout.SystemSetting, Screen.sleepTimeout);
 		float pausedAt = hud.runTime;
 		GameHost.RunFrames(10);
 		Assert.Equal(pausedAt, hud.runTime);
 
 		TestData.Click(GUIPauseScreen.instance.button_resume);
 		Assert.True(GameManager.instance.IsGameplay());
+		Assert.Equal(SleepTimeout.NeverSleep, Screen.sleepTimeout);
 		RunUntil(hud, pausedAt + 0.5f);
 		Assert.False(GUIPauseScreen.instance.gameObject.activeSelf);
 	}
