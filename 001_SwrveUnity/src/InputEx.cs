@@ -132,7 +132,7 @@ public class InputEx : MonoBehaviour {
             foreach (var key in keysConsumed) {
                 int i = s.LastIndexOf(key);
                 if (i != -1) {
-                    s = s.Remove(i);
+                    s = s.Remove(i, key.Length);
                 }
             }
             return s;
@@ -310,8 +310,8 @@ public class InputEx : MonoBehaviour {
             // Each stick first takes the normalized value of its Unity axes, so keyboard or
             // gamepad input drives it when no touch does; a claiming touch can then raise it in
             // ComputeStickAxes.
-            float x = Input.GetAxisRaw(stick.xAxis);
-            float y = Input.GetAxisRaw(stick.yAxis);
+            float x = stick.xAxis == string.Empty ? 0f : Input.GetAxisRaw(stick.xAxis);
+            float y = stick.yAxis == string.Empty ? 0f : Input.GetAxisRaw(stick.yAxis);
             stick.active = false;
             stick.curPosition = new Vector2(x, y).normalized;
         }
@@ -728,13 +728,16 @@ public class InputEx : MonoBehaviour {
     }
 
     public static bool GetKeyDown(KeyCode key) {
-        if (overrideKeysPressed.Contains(key)) {
+        if (overrideKeysDown.Contains(key)) {
             return true;
         }
         return Input.GetKeyDown(key);
     }
 
     public static bool GetKeyUp(KeyCode key) {
+        if (overrideKeysUp.Contains(key)) {
+            return true;
+        }
         return Input.GetKeyUp(key);
     }
 
