@@ -67,14 +67,13 @@ public class InterstitialManager : Saveable {
         {
             location = defaultLocation;
         }
-        // Every show is keyed on the default location, so the cache entry removed and the callback
-        // stored always sit under "Default".
-        location = defaultLocation;
+        // The cache entry is removed under the given location, while the callback is always
+        // stored under "Default".
         if (cachedInterstitialLocations.Contains(location)) {
             cachedInterstitialLocations.Remove(location);
             // A null callback leaves any callback stored earlier in place.
             if (callback != null)
-                cachedInterstitialCallbacks[location] = callback;
+                cachedInterstitialCallbacks[defaultLocation] = callback;
         } else {
             GeneratedPlugin.DebugLogWarning("failed to find cached interstitial");
             // With nothing cached, no ad is shown and the callback runs immediately so the caller
