@@ -279,10 +279,10 @@ public class LineEffect : MonoBehaviour {
 					traceStart = transform.position;
 					initializedTrailTracer = true;
 				} else {
-					Vector3 curTracerLength = endLoc - traceStart;
+					Vector3 curTracerLength = transform.position - traceStart;
 					if (isFirstFrame) {
 						//for this frame, advance by half the trailing length. makes it look better
-						transform.position += traceDir * (maxTracerLength / 2f) * Time.deltaTime;
+						transform.position += traceDir * (maxTracerLength / 2f);
 						isFirstFrame = false;
 						if (curTracerLength.magnitude > maxTrace) {
 							transform.position = traceStart + traceDir * (maxTrace / 2f);
@@ -886,6 +886,13 @@ public class LineEffect : MonoBehaviour {
 		isDone = true;
 		timer = -1;
 		CleanLine();
+	}
+
+	private void OnDestroy() {
+		if (tempMat != null) {
+			Destroy(tempMat);
+			tempMat = null;
+		}
 	}
 	
 	public void ScrollTexture() {
