@@ -39,9 +39,14 @@ public class MUIBoundedList : MUIList
 
                 boundsObject.clear();
             }
-            else if (boundsObject.emulateLength == 0)
+            else
             {
-                if (shownElements.Count != 0)
+                if (boundsObject.emulateLength != 0)
+                {
+                    HideIndexes(0, shownElements.Count);
+                    boundsObject.clear();
+                }
+                else if (shownElements.Count != 0)
                 {
                     GeneratedPlugin.DebugLogWarning("boundsObject cleared manually?");
                     HideIndexes(0, shownElements.Count);
@@ -218,7 +223,7 @@ public class MUIBoundedList : MUIList
             index = 0;
         }
 
-        if (index >= emulatedLength || count <= 0 || shownElements.Count == 0)
+        if (index >= firstShownElement + shownElements.Count || count <= 0 || shownElements.Count == 0)
             return;
 
         if (hideElementCallback == null)
