@@ -37,6 +37,8 @@ public class MUIImage : Replaceable {
 
 	bool hiddenWithStringReplacement = false;
 
+	Material rawTexMat;//material created for the last raw texture replacement, released when another one replaces it.
+
 	//adjusters for the texture rect that information is drawn out of.
 	[SerializeField]
 	Rect texCoords = new Rect(0.0f, 0.0f, 1.0f, 1.0f);
@@ -467,7 +469,12 @@ public class MUIImage : Replaceable {
 				Texture2D texTemp = (Texture2D)replacement;
 				MUITextureAsset texA = new MUITextureAsset();
 				texA.texture = texTemp;
+				if(rawTexMat != null)
+				{
+					if(Application.isPlaying) Destroy(rawTexMat); else DestroyImmediate(rawTexMat);
+				}
 				texA.mat = new Material(Shader.Find("Particles/Alpha Blended Z-enabled"));
+				rawTexMat = texA.mat;
 				texA.mat.mainTexture = texTemp;
 				SetImageTexture(texA);
 				if(hiddenWithStringReplacement)
