@@ -230,6 +230,7 @@ public class MUIList : MUIElement
                     if(pageIndex >= boundsObject.boundsObjectExtents.Count)
                     {
                         GeneratedPlugin.DebugLog("Horizontal scrolling MUIList error with pageIndex: " + pageIndex + " with extents count: " + boundsObject.boundsObjectExtents.Count);
+                        dragging = false;
                         break;
                     }
 
@@ -645,9 +646,12 @@ public class MUIList : MUIElement
 			}
 			else
 			{
-				pos = emptyPills[emptyOffset].transform.position;
-				pos.x = initOffset;
-				emptyPills[emptyOffset].transform.position = pos;
+				if(emptyPills[emptyOffset] != null)
+				{
+					pos = emptyPills[emptyOffset].transform.position;
+					pos.x = initOffset;
+					emptyPills[emptyOffset].transform.position = pos;
+				}
 				emptyOffset++;
 			}
 
@@ -923,6 +927,7 @@ public class MUIList : MUIElement
             // DRAGGING BEHAVIOR
 			if(dragging)
 			{
+                forceStopSliding = false;
                 // Find the new updated position of our list parent
 				Vector3 newMouseLoc = MUISystem.instance.camera.ScreenToWorldPoint(InputEx.mousePosition);
 				float dist = newMouseLoc.x - initialMouseLoc.x;
@@ -1015,6 +1020,8 @@ public class MUIList : MUIElement
 			            MoveRightMostElement();
 			        }
 			    }
+			    else
+			        forceStopSliding = false;
 			}
             // SPRING BEHAVIOR
 			else
@@ -1050,14 +1057,14 @@ public class MUIList : MUIElement
                     scrollVel += springForce*pageSnapOffset*MUISystem.UIDeltaTime - scrollVel*springDampening*MUISystem.UIDeltaTime;
                     pageSnapOffset -= scrollVel*MUISystem.UIDeltaTime;
 
-                    // Within the threshold the snap ends; the offset is zeroed and the list is
-                    // left where it started this frame, with no velocity.
+                    // Within the threshold the snap ends; the list is placed at the snap target,
+                    // the offset is zeroed and the velocity cleared.
                     if(Mathf.Abs(pageSnapOffset) < snappingThresh)
                     {
-                        pageSnapOffset = 0;
-                        listParent.transform.position = new Vector3(listStartPos+pageSnapOffset,
+                        listParent.transform.position = new Vector3(listStartPos+scrollVel*MUISystem.UIDeltaTime+pageSnapOffset,
                             listParent.transform.position.y,
                             listParent.transform.position.z);
+                        pageSnapOffset = 0;
                         endScroll = true;
                         scrollVel = 0;
                     }
