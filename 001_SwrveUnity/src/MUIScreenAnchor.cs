@@ -171,7 +171,7 @@ public class MUIScreenAnchor : MonoBehaviour {
 						yOff = height * 0.005f / viewportAspect;
 				}
 				
-				Vector2 worldPos = new Vector2( x, y );
+				Vector2 worldPos = GetOffsetFromAnchor();
 				switch ( screenAnchor )
 				{
 					case TextAnchor.UpperLeft:
@@ -209,6 +209,18 @@ public class MUIScreenAnchor : MonoBehaviour {
 				return worldPos;
 		}
 	
+	private Vector2 GetViewportOffsetUnits()
+	{
+		float width = MUISystem.instance.guiWidth;
+		float height = MUISystem.instance.guiHeight;
+		if ( width <= 0 || height <= 0 )
+			return Vector2.zero;
+		float viewportAspect = MUISystem.instance.camera.aspect / (width / height);
+		if (viewportAspect < 1)
+			return new Vector2( width, height / viewportAspect );
+		return new Vector2( width * viewportAspect, height );
+	}
+
     float oldScreenW = 0, oldScreenH = 0;
     float oldX = 0, oldY = 0;
     Vector2 lastObjectPos = Vector2.zero;
@@ -240,6 +252,11 @@ public class MUIScreenAnchor : MonoBehaviour {
 	
 	                float xOff = (newPosition.x) * 100.0f;
 	                float yOff = (newPosition.y) * 100.0f;
+	                if (offsetInViewportSpace) {
+	                    Vector2 units = GetViewportOffsetUnits();
+	                    xOff = (units.x > 0) ? newPosition.x / units.x : x;
+	                    yOff = (units.y > 0) ? newPosition.y / units.y : y;
+	                }
 	
 	                x = xOff;
 	                y = yOff;
@@ -270,6 +287,11 @@ public class MUIScreenAnchor : MonoBehaviour {
 	
 	                float xOff = (newPosition.x) * 100.0f;
 	                float yOff = (newPosition.y) * 100.0f;
+	                if (offsetInViewportSpace) {
+	                    Vector2 units = GetViewportOffsetUnits();
+	                    xOff = (units.x > 0) ? newPosition.x / units.x : x;
+	                    yOff = (units.y > 0) ? newPosition.y / units.y : y;
+	                }
 	
 	                x = xOff;
 	                y = yOff;
