@@ -507,6 +507,7 @@ public class MUITextField : MUIElement
 			else if (replacement.GetType() == typeof(Color))
 			{
 				textfield.SetColor((Color)replacement);
+				return;
 			}
 			else
 			{
@@ -514,7 +515,7 @@ public class MUITextField : MUIElement
 			}
 
 			SetText(stringReplacement);
-			textfield.SetText(stringReplacement);
+			textfield.SetText(textfield.text);
 		}
 	}
 }
