@@ -47,6 +47,7 @@ public class MUITextureAsset : ScriptableObject
 			if (texture == null)
 			{
 				Debug.LogWarning("Texture is null for object: " + name);
+				return new Rect(0f, 0f, 1f, 1f);
 			}
 
 			// Flips the atlas rect from a top-down pixel origin to bottom-up UVs and then
