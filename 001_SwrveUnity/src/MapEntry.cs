@@ -302,7 +302,10 @@ public class MapEntry : ListEntryData
 				case EventCategory.Tournament:
 					heading		= Util.GetLocalizedString((ManagedEntryRef)1146374699);
 					description	= Util.GetLocalizedString((ManagedEntryRef)1444821392);
-					replaceMap["text_name"]	= Util.GetLocalizedString(GUIMapScreen.nextTournament.entry.name);
+					if(GUIMapScreen.nextTournament != null && GUIMapScreen.nextTournament.entry != null)
+					{
+						replaceMap["text_name"]	= Util.GetLocalizedString(GUIMapScreen.nextTournament.entry.name);
+					}
 					if( iconGlobal != null )
 					{
 						eventIcon	= iconGlobal;
@@ -500,7 +503,7 @@ public class MapEntry : ListEntryData
 					List<EventInfo>	ladderEvents		= ProgressionManager.instance.GetEvents(mapId, EventCategory.Ladder);
 
 					int group = 0;
-					int nextEventFoundIndex = 0;
+					int nextEventFoundIndex = ladderEvents.Count;
 					bool nextEventFound = false;
 
 					for( int i = 0; i < ladderEvents.Count; i++)
@@ -698,7 +701,7 @@ public class MapEntry : ListEntryData
 
 								if(personalRank < 0 && playerScore.scoreRecord.score > 0)
 								{
-									playerScore.rank			= scoreList.Count;
+									playerScore.rank			= scoreList.Count + 1;
 									scoreList.Add(playerScore);
 									personalRank				= scoreList.Count - 1;
 								}
@@ -1138,7 +1141,7 @@ public class MapEntry : ListEntryData
 			delegate(PlayerIOClient.PlayerIOError err) 
 			{
 				gettingPlayerLeadderboardScore	= false;
-				playerLeaderboardScore			= null;
+				playerLeaderboardScore			= new LeaderboardEntry(string.Empty);
 				GUIMapScreen.instance.FinishWeeklyLadderUpdate();
 				GUIMapScreen.instance.RefreshList();
 			});
@@ -1198,8 +1201,11 @@ public class MapEntry : ListEntryData
 				},
 				delegate(PlayerIOClient.PlayerIOError err)
 				{
+					gettingGlobalLeaderboard			= false;
 					GeneratedPlugin.DebugLog("MapEntry.GetGlobalLeaderboardScores FAILED");
 					UnityEngine.Debug.Log(err.ErrorCode);
+					GUIMapScreen.instance.FinishWeeklyLadderUpdate();
+					GUIMapScreen.instance.RefreshList();
 				});
 		}
 		else
@@ -1254,6 +1260,8 @@ public class MapEntry : ListEntryData
 										gettingGlobalLeaderboard			= false;
 										GeneratedPlugin.DebugLog("MapEntry.GetGlobalLeaderboardScores FAILED");
 										UnityEngine.Debug.Log(err.ErrorCode);
+										GUIMapScreen.instance.FinishWeeklyLadderUpdate();
+										GUIMapScreen.instance.RefreshList();
 									});
 								
 								
@@ -1263,6 +1271,8 @@ public class MapEntry : ListEntryData
 								gettingGlobalLeaderboard			= false;
 								GeneratedPlugin.DebugLog("MapEntry.GetGlobalLeaderboardScores FAILED");
 								UnityEngine.Debug.Log(err.ErrorCode);
+								GUIMapScreen.instance.FinishWeeklyLadderUpdate();
+								GUIMapScreen.instance.RefreshList();
 							});
 					}
 					else
