@@ -458,6 +458,13 @@ public class PlayerIOClientDBManager : MonoBehaviour
                     }
                 });
         }
+        else
+        {
+            if (errorCallback != null)
+            {
+                errorCallback("Client is not connected");
+            }
+        }
     }
 
     public void GetCurrentUserTopScore(string leaderboardId, System.Action<LeaderboardScore> completionHandler)
@@ -715,7 +722,7 @@ public class PlayerIOClientDBManager : MonoBehaviour
                             int scoreRange = highScore - lowScore;
                             int scoreFromBottom = score - lowScore;
 
-                            float rangePercent = (float)scoreFromBottom / (float)scoreRange;
+                            float rangePercent = scoreRange != 0 ? (float)scoreFromBottom / (float)scoreRange : 0f;
 
                             int estPlacing = (int)(rangePercent * estTotalPlayers);
 
