@@ -287,6 +287,14 @@ public class Pool
         if (inst != null && Pool.root != null)
             inst.parent = Pool.root;
 
+        if (inst != null && timeout > 0f)
+        {
+            PoolEffect poolEffect = inst.GetComponent<PoolEffect>();
+            if (poolEffect == null)
+                poolEffect = inst.gameObject.AddComponent<PoolEffect>();
+            poolEffect.OverRideTime = timeout;
+        }
+
         if (objectInstantiated != null)
         {
             objectInstantiated(inst);
@@ -377,9 +385,9 @@ public class Pool
 		if(pooledEffect != null)
 		{
 			Transform hint = pooledEffect.prefabRef;
-			if(hint != null)
+			PrefabPool hintPool;
+			if(hint != null && pools.TryGetValue(hint, out hintPool) && hintPool.Destroy(obj))
 			{
-				Destroy(obj, hint);
 				return true;
 			}
 		}
@@ -446,9 +454,9 @@ public class Pool
 		if(pooledEffect != null)
 		{
 			Transform hint = pooledEffect.prefabRef;
-			if(hint != null)
+			PrefabPool hintPool;
+			if(hint != null && pools.TryGetValue(hint, out hintPool) && hintPool.Destroy(obj.gameObject))
 			{
-				Destroy(obj, hint);
 				return true;
 			}
 		}
