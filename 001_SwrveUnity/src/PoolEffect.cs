@@ -44,7 +44,7 @@ public class PoolEffect : MonoBehaviour {
             // killtime is longest (re)generation time of the particles!
             killTime = emitter.maxEnergy;
         }
-        else if (childEmitters != null && killTimeFromMyChildrenParticles)
+        else if (childEmitters != null && childEmitters.Length > 0 && killTimeFromMyChildrenParticles)
         {
             // killtime is longest (re)generation time of the particles in children!
             foreach (ParticleEmitter emi in childEmitters)
@@ -107,7 +107,7 @@ public class PoolEffect : MonoBehaviour {
         poolers = GetComponentsInChildren<PoolEffect>();
 
         timer = 0.0f;
-		startFadingTime = OverRideTime - fadeOutTime;
+		startFadingTime = killTime - fadeOutTime;
 		if (startFadingTime<=0.0f)
 			startFadingTime=0.0f;
 	}
@@ -207,14 +207,14 @@ public class PoolEffect : MonoBehaviour {
             }
  
         }
-        if (killTime == 0.0f)
+        if (killTime <= 0.0f)
         { 
             return;
         }
         timer = timer + Time.deltaTime;
 
 	//fade
-		if(timer >= startFadingTime && timer < OverRideTime && fadeOutTime > 0.0f){
+		if(timer >= startFadingTime && timer < killTime && fadeOutTime > 0.0f){
 			
 			float progress = timer - startFadingTime;
 			//turn down opacity in childrens
