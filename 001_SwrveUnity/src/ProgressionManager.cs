@@ -1378,7 +1378,7 @@ public class ProgressionManager : Saveable
 		{
 			if (DateTime.TryParse(tempLastDailyStartTime, out lastDailyStartTime))
 			{
-				TimeSpan ts = DateTime.Now - lastDailyStartTime.Date;
+				TimeSpan ts = DateTime.Now - lastDailyStartTime;
 				if (ts.TotalHours >= 24)
 				{
 					updateDailyEvents = true;

@@ -122,4 +122,18 @@ public class ProgressionTests
 		Assert.True(ProgressionManager.instance.IsLocation2_Unlocked());
 		Assert.True(GameManager.activeEvent.isComplete);
 	}
+
+	[Fact]
+	public void CompletedDailyEventIsKeptUntilADayAfterItsStart()
+	{
+		string folder = TestData.NewFolder();
+		TestData.Boot(folder);
+		ProgressionManager.instance.events_daily[0].isComplete = true;
+		// Started a second before midnight: on the day before, but less than a day ago.
+		ProgressionManager.instance.lastDailyStartTime = System.DateTime.Today.AddSeconds(-1);
+		SaveDataInterface.Save();
+
+		TestData.Boot(folder);
+		Assert.True(ProgressionManager.instance.events_daily[0].isComplete);
+	}
 }
