@@ -121,10 +121,11 @@ public class RemoteSyncManager : MonoBehaviour
         {
           File.Delete(downloadedBundlePath);
         }
-        FileStream output = File.Create(downloadedBundlePath);
-        output.Write(download.bytes, 0,download.bytes.Length);
+        using (FileStream output = File.Create(downloadedBundlePath))
+        {
+          output.Write(download.bytes, 0,download.bytes.Length);
+        }
         state = RemoteSyncManagerState.Ready;
-        output.Close();
       }
       else
       {
@@ -178,6 +179,7 @@ public class RemoteSyncManager : MonoBehaviour
           
           bundleToLoad.Unload(true);
           bundleToLoad = null;
+          state = RemoteSyncManagerState.Error;
         }
       }
       else
