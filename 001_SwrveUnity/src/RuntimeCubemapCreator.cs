@@ -13,7 +13,7 @@ public class RuntimeCubemapCreator : MonoBehaviour
     {
         for (int f = 0; f < 6; ++f)
         {
-            for (int level = 0; level < 8; ++level)
+            for (int level = 0; level < Mathf.Min(8, cubeToConvert.mipmapCount); ++level)
             {
                 Color[] mips = cubeToConvert.GetPixels((CubemapFace)f, level);
 

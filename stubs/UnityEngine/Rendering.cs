@@ -135,7 +135,8 @@ namespace UnityEngine
 	public class Cubemap : Texture
 	{
 		public TextureFormat format;
-		public Cubemap(int size, TextureFormat format, bool mipmap) { width = height = size; this.format = format; }
+		public int mipmapCount;
+		public Cubemap(int size, TextureFormat format, bool mipmap) { width = height = size; this.format = format; mipmapCount = mipmap ? (int)Math.Log2(Math.Max(1, size)) + 1 : 1; }
 		public void SetPixel(CubemapFace face, int x, int y, Color color) { }
 		public Color GetPixel(CubemapFace face, int x, int y) { return Color.black; }
 		public void SetPixels(Color[] colors, CubemapFace face) { }
