@@ -81,7 +81,7 @@ public class SimpleBundleManager : Saveable
 			}
 		}
 
-		return total / count;
+		return count > 0.0f ? total / count : 0.0f;
 	}
 
 
@@ -322,6 +322,7 @@ public class SimpleBundleManager : Saveable
         if (string.IsNullOrEmpty(downloader.error) == false)
         {
             GeneratedPlugin.DebugLogError("error downloading bundle \"" + levelLoadData.bundleData.filename + "\". Error: " + downloader.error);
+            downloader.Dispose();
         }
         else
         {
@@ -355,6 +356,7 @@ public class SimpleBundleManager : Saveable
                     {
                         Application.LoadLevel(levelLoadData.scene);
                     }
+                    yield return 0;
                 }
                 loader.Unload(false);
                 UnityEngine.Object.Destroy(loader);
@@ -387,6 +389,10 @@ public class SimpleBundleManager : Saveable
 		{
 			for (int i = 0; i < bundles.Count; i++)
 			{
+				if (bundles[i].IsLowEndBundle() ? !downloadLowEnd : !downloadHighEnd)
+				{
+					continue;
+				}
 				bundles[i].isDownloaded = true;
 				bundles[i].downloadProgress = 1.0f;
 			}
