@@ -42,6 +42,7 @@ public class SoundManager : MonoBehaviour
 			pos      = Vector3.one;
 			volume   = 1;
             pitch    = 1;
+            pan      = 0;
 			priority = 128;
 
 			maxDistance = defaultRolloffMaxDistance;
