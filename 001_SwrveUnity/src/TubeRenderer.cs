@@ -143,6 +143,8 @@ public class TubeRenderer : MonoBehaviour {
             meshVertices = new Vector3[vertexCount];
             uvs = new Vector2[vertexCount];
             colors = new Color[vertexCount];
+        }
+        if (tris.Length != triangleCount * 6) {
             tris = new int[triangleCount * 6];
         }
     }
@@ -176,7 +178,7 @@ public class TubeRenderer : MonoBehaviour {
             float lerp = 0f;
             if (i > 0) {
                 currentLength += (positions[i] - positions[i - 1]).magnitude;
-                lerp = currentLength / totalLength;
+                lerp = totalLength > 0f ? currentLength / totalLength : 0f;
             }
 
             float radius = Mathf.Lerp(startRadius, endRadius, lerp);
@@ -212,7 +214,12 @@ public class TubeRenderer : MonoBehaviour {
             }
         }
 
-        Mesh m = new Mesh();
+        Mesh m = mf.sharedMesh;
+        if (m == null) {
+            m = new Mesh();
+        } else {
+            m.Clear();
+        }
         m.vertices = meshVertices;
         m.triangles = tris;
         m.RecalculateNormals();
