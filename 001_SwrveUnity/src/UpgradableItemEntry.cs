@@ -156,7 +156,7 @@ public class UpgradableItemEntry : InGamePurchasableData
 	// Get cost to upgrade a stat to next level
 	public int GetNextUpgradeCost()
 	{
-		int levelIndex = GetLevelIndex() + 1;
+		int levelIndex = GetLevelIndex();
 	
 		if(levelIndex < individualItems.Length)
 		{
