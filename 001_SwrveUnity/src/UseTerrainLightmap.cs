@@ -147,6 +147,7 @@ public class UseTerrainLightmap : MonoBehaviour {
             {
                 GeneratedPlugin.DebugLogWarning("Wasn't able to generate UVs using underlying terrain for object " + name + ". Check if object is on terrain and if layer flags are set properly.");
 
+                DestroyImmediate(mesh);
                 lightmapIndex = -1;
                 return null;
             }
