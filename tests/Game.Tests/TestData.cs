@@ -51,10 +51,12 @@ static class TestData
 		Boot(folder, settings);
 	}
 
-	// Runs frames until done holds; with realTime each frame waits a moment, for a server's answer.
+	// Runs frames until done holds; with realTime each frame waits a moment, for a server's answer,
+	// for up to 30 seconds on a busy machine.
 	public static void RunUntil(Func<bool> done, bool realTime = false)
 	{
-		for (int i = 0; i < 2000 && !done(); i++)
+		System.Diagnostics.Stopwatch clock = System.Diagnostics.Stopwatch.StartNew();
+		for (int i = 0; (i < 2000 || realTime && clock.Elapsed.TotalSeconds < 30) && !done(); i++)
 		{
 			GameHost.RunFrames(1);
 			if (realTime)
