@@ -248,50 +248,50 @@ public class MUIDropDownList : MUISimpleButton
 		camera.transform.position = MUISystem.instance.camera.transform.position;
 		camera.cullingMask = MUISystem.instance.Hud2Mask;
 		int dynamicLength = list.GetDynamicLength();
-		float num = listHeight * (float)dynamicLength;
-		if (num == 0f)
+		float listPixelHeight = listHeight * dynamicLength;
+		if (listPixelHeight == 0f)
 		{
 			return;
 		}
-		float num2 = listWidth * 0.01f + (scrollbar != null ? scrollbar.width : 0f) + 0.06f;
-		float num3 = num * 0.01f;
-		float num4 = num3 + 0.04f;
-		Vector3 vector = listPanel.transform.position + Vector3.right * num2 * 0.5f;
-		Vector3 position = new Vector3(vector.x - num2, vector.y - num4, vector.z);
-		Vector3 vector2 = MUISystem.instance.camera.WorldToViewportPoint(position);
-		Vector3 vector3 = MUISystem.instance.camera.WorldToViewportPoint(vector);
-		float num5 = vector3.y - vector2.y;
-		if (vector2.y < 0f && num5 > 0f)
+		float panelWidth = listWidth * 0.01f + (scrollbar != null ? scrollbar.width : 0f) + 0.06f;
+		float listWorldHeight = listPixelHeight * 0.01f;
+		float panelHeight = listWorldHeight + 0.04f;
+		Vector3 topRight = listPanel.transform.position + Vector3.right * panelWidth * 0.5f;
+		Vector3 bottomLeft = new Vector3(topRight.x - panelWidth, topRight.y - panelHeight, topRight.z);
+		Vector3 bottomLeftViewport = MUISystem.instance.camera.WorldToViewportPoint(bottomLeft);
+		Vector3 topRightViewport = MUISystem.instance.camera.WorldToViewportPoint(topRight);
+		float viewportHeight = topRightViewport.y - bottomLeftViewport.y;
+		if (bottomLeftViewport.y < 0f && viewportHeight > 0f)
 		{
-			float num6 = vector3.y / num5;
-			vector2.y = 0f;
-			num4 *= num6;
-			num3 = num4 - 0.04f;
+			float visibleShare = topRightViewport.y / viewportHeight;
+			bottomLeftViewport.y = 0f;
+			panelHeight *= visibleShare;
+			listWorldHeight = panelHeight - 0.04f;
 		}
-		Vector3 vector4 = MUISystem.instance.camera.ViewportToScreenPoint(vector2);
-		Vector3 vector5 = MUISystem.instance.camera.ViewportToScreenPoint(vector3);
-		listPanelScreenRect = new Rect(vector4.x, vector4.y, vector5.x - vector4.x, vector5.y - vector4.y);
-		Vector3 position2 = listAnchor.transform.position;
-		position2.y = vector.y - num4 * 0.5f;
-		listAnchor.position = position2;
-		list.height = num3;
+		Vector3 bottomLeftScreen = MUISystem.instance.camera.ViewportToScreenPoint(bottomLeftViewport);
+		Vector3 topRightScreen = MUISystem.instance.camera.ViewportToScreenPoint(topRightViewport);
+		listPanelScreenRect = new Rect(bottomLeftScreen.x, bottomLeftScreen.y, topRightScreen.x - bottomLeftScreen.x, topRightScreen.y - bottomLeftScreen.y);
+		Vector3 anchorPosition = listAnchor.transform.position;
+		anchorPosition.y = topRight.y - panelHeight * 0.5f;
+		listAnchor.position = anchorPosition;
+		list.height = listWorldHeight;
 		list.UpdateColliderSize();
 		if (listBG != null)
 		{
-			listBG.SetHeight(num4);
+			listBG.SetHeight(panelHeight);
 		}
 		if (scrollbar != null)
 		{
-			Vector3 position3 = scrollbar.transform.position;
-			position3.y = vector.y - num4 * 0.5f;
-			scrollbar.transform.position = position3;
+			Vector3 scrollbarPosition = scrollbar.transform.position;
+			scrollbarPosition.y = topRight.y - panelHeight * 0.5f;
+			scrollbar.transform.position = scrollbarPosition;
 			if (scrollBG != null)
 			{
-				scrollBG.SetHeight(num3);
+				scrollBG.SetHeight(listWorldHeight);
 			}
-			scrollbar.height = num3;
+			scrollbar.height = listWorldHeight;
 		}
-		Rect r = new Rect(vector2.x, vector2.y, vector3.x - vector2.x, vector3.y - vector2.y);
+		Rect r = new Rect(bottomLeftViewport.x, bottomLeftViewport.y, topRightViewport.x - bottomLeftViewport.x, topRightViewport.y - bottomLeftViewport.y);
 		SetScissorRect(camera, r);
 		SetObjectAndChildrenLayer(listPanel);
 	}
