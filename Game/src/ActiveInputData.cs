@@ -111,28 +111,28 @@ public class ActiveInputData
     public bool IsGoodInput(float inputTime)
     {
         bool result = false;
-        bool flag = GameInputManager.instance.IsInput(GameInputFlags.Tap_Down);
-        float num = (this.variableTime_Good >= this.base_time) ? this.variableTime_Early : this.variableTime_Good;
+        bool tapDown = GameInputManager.instance.IsInput(GameInputFlags.Tap_Down);
+        float autoPlayStartTime = (this.variableTime_Good >= this.base_time) ? this.variableTime_Early : this.variableTime_Good;
         if (GUIHudScreen.IsHoldInput(this.inputData.trickInput.inputType))
         {
-            bool flag2 = GameInputManager.instance.IsInput(GameInputFlags.Tap_Release);
+            bool tapReleased = GameInputManager.instance.IsInput(GameInputFlags.Tap_Release);
             if (this.isHolding)
             {
-                num = this.variableTime_GoodAlt;
+                autoPlayStartTime = this.variableTime_GoodAlt;
             }
-            if (((inputTime >= this.startTime && inputTime <= this.base_time && flag && !this.isHolding) || (inputTime >= this.releaseStartTime && inputTime <= this.endTime && flag2)) || (inputTime >= num && inputTime <= this.base_time && GUIHudScreen.instance.AutoPlay && !this.isHolding) || (inputTime >= num && inputTime <= this.endTime && GUIHudScreen.instance.AutoPlay && this.isHolding))
+            if (((inputTime >= this.startTime && inputTime <= this.base_time && tapDown && !this.isHolding) || (inputTime >= this.releaseStartTime && inputTime <= this.endTime && tapReleased)) || (inputTime >= autoPlayStartTime && inputTime <= this.base_time && GUIHudScreen.instance.AutoPlay && !this.isHolding) || (inputTime >= autoPlayStartTime && inputTime <= this.endTime && GUIHudScreen.instance.AutoPlay && this.isHolding))
             {
                 result = true;
             }
         }
         else if (this.inputData.dir == TrickInputDirection.None)
         {
-            if ((inputTime >= this.startTime && inputTime <= this.endTime && flag) || (inputTime >= num && inputTime <= this.endTime && GUIHudScreen.instance.AutoPlay))
+            if ((inputTime >= this.startTime && inputTime <= this.endTime && tapDown) || (inputTime >= autoPlayStartTime && inputTime <= this.endTime && GUIHudScreen.instance.AutoPlay))
             {
                 result = true;
             }
         }
-        else if (inputTime >= num && inputTime <= this.endTime && GUIHudScreen.instance.AutoPlay)
+        else if (inputTime >= autoPlayStartTime && inputTime <= this.endTime && GUIHudScreen.instance.AutoPlay)
         {
             result = true;
         }
@@ -171,14 +171,14 @@ public class ActiveInputData
 
     public bool IsBadHold(float inputTime)
     {
-        bool flag = GameInputManager.instance.IsInput(GameInputFlags.Tap_Release);
+        bool tapReleased = GameInputManager.instance.IsInput(GameInputFlags.Tap_Release);
         if (GUIHudScreen.IsHoldInput(this.inputData.trickInput.inputType))
         {
-            if (inputTime >= this.startTime && inputTime < this.base_time && flag)
+            if (inputTime >= this.startTime && inputTime < this.base_time && tapReleased)
             {
                 return true;
             }
-            if (inputTime > this.base_time && inputTime < this.releaseStartTime && flag)
+            if (inputTime > this.base_time && inputTime < this.releaseStartTime && tapReleased)
             {
                 return true;
             }

@@ -39,16 +39,16 @@ public class AndroidBackButtonManager : MonoBehaviour
 		{
 			return;
 		}
-		bool flag = false;
+		bool buttonPressed = false;
 		for (int i = 0; i < buttonList.Count; i++)
 		{
 			if (buttonList[i].Activate())
 			{
-				flag = true;
+				buttonPressed = true;
 				break;
 			}
 		}
-		if (!flag && (PauseCallback == null || !PauseCallback()) && !DialogManager.instance.IsActiveDialogALoadingBar())
+		if (!buttonPressed && (PauseCallback == null || !PauseCallback()) && !DialogManager.instance.IsActiveDialogALoadingBar())
 		{
 			DialogManager.instance.CloseDialog(dialogHandle);
 			dialogHandle = DialogManager.instance.DoTwoButtonDialog(Util.GetLocalizedString(CommonLocalizedStrings.instance.MessageExitGame), Util.GetLocalizedString(CommonLocalizedStrings.instance.TitleExitGame), dialogOKCallback);

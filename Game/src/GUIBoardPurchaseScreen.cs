@@ -261,7 +261,7 @@ public class GUIBoardPurchaseScreen : GUIScreenBase
         AnalyticsManager.GlobalEvent("ItemPurchase.Deck", displayName);
         AnalyticsManager.SessionEvent("ItemPurchase.Deck", displayName);
         ProgressionManager.instance.CompleteRule(473903341);
-        bool flag = false;
+        bool isBackOrdered = false;
         if (!boardEntry.requiresDelivery)
         {
             RPGManager.AddStat(RPGStatType.Up, boardEntry.stat_up);
@@ -270,28 +270,28 @@ public class GUIBoardPurchaseScreen : GUIScreenBase
             RPGManager.AddStat(RPGStatType.Hold, boardEntry.stat_hold);
             RPGManager.xp += RPGManager.GetXPPurchaseBonusValue();
             SoundManager.PlayOneShot("Tally_Cash_02");
-            var saveDataInterface = (int)SaveDataInterface.Get("Total_BoardsOwned");
-            saveDataInterface++;
-            SaveDataInterface.Set("Total_BoardsOwned", saveDataInterface);
+            var boardsOwned = (int)SaveDataInterface.Get("Total_BoardsOwned");
+            boardsOwned++;
+            SaveDataInterface.Set("Total_BoardsOwned", boardsOwned);
             GameManager.instance.UpdateStats();
         }
         if (boardEntry.requiresDelivery)
         {
             RPGManager.AddBackOrderedItem(boardEntry);
-            flag = true;
+            isBackOrdered = true;
             DialogGenerator.DoBoardDeliveryDialog(boardEntry);
         }
         else if (bypassDialog)
         {
             EquipBoard(null, goBack: false);
-            flag = false;
+            isBackOrdered = false;
         }
         else
         {
             DoEquipBoardDialog();
         }
         SaveDataInterface.Save();
-        if (!flag)
+        if (!isBackOrdered)
         {
             StartCoroutine(_statIncreaseAnimCoroutine = PurchaseStatIncreaseAnim(elem));
         }
@@ -468,7 +468,7 @@ public class GUIBoardPurchaseScreen : GUIScreenBase
         AnalyticsManager.GlobalEvent("ItemPurchase.Deck", displayName);
         AnalyticsManager.SessionEvent("ItemPurchase.Deck", displayName);
         ProgressionManager.instance.CompleteRule(473903341);
-        bool flag = false;
+        bool isBackOrdered = false;
         if (!boardEntry.requiresDelivery)
         {
             RPGManager.AddStat(RPGStatType.Up, boardEntry.stat_up);
@@ -477,28 +477,28 @@ public class GUIBoardPurchaseScreen : GUIScreenBase
             RPGManager.AddStat(RPGStatType.Hold, boardEntry.stat_hold);
 			RPGManager.xp += RPGManager.GetXPPurchaseBonusValue();
 			SoundManager.PlayOneShot("Tally_Cash_02");
-            int num = (int)SaveDataInterface.Get("Total_BoardsOwned");
-            num++;
-            SaveDataInterface.Set("Total_BoardsOwned", num);
+            int boardsOwned = (int)SaveDataInterface.Get("Total_BoardsOwned");
+            boardsOwned++;
+            SaveDataInterface.Set("Total_BoardsOwned", boardsOwned);
             GameManager.instance.UpdateStats();
         }
         if (boardEntry.requiresDelivery)
         {
             RPGManager.AddBackOrderedItem(boardEntry);
-            flag = true;
+            isBackOrdered = true;
             DialogGenerator.DoBoardDeliveryDialog(boardEntry);
         }
         else if (bypassDialog)
         {
             EquipBoard(null, goBack: false);
-            flag = false;
+            isBackOrdered = false;
         }
         else
         {
             DoEquipBoardDialog();
         }
         SaveDataInterface.Save();
-        if (!flag)
+        if (!isBackOrdered)
         {
             StartCoroutine(_statIncreaseAnimCoroutine = PurchaseStatIncreaseAnim(elem));
         }
@@ -515,13 +515,13 @@ public class GUIBoardPurchaseScreen : GUIScreenBase
         {
             return;
         }
-        bool flag = false;
-        int num = (int)SaveDataInterface.Get("Total_BoardsOwned");
-        int num2 = (int)SaveDataInterface.Get("Total_BoardsScanned");
-        num++;
-        num2++;
-        SaveDataInterface.Set("Total_BoardsOwned", num);
-        SaveDataInterface.Set("Total_BoardsScanned", num2);
+        bool isBackOrdered = false;
+        int boardsOwned = (int)SaveDataInterface.Get("Total_BoardsOwned");
+        int boardsScanned = (int)SaveDataInterface.Get("Total_BoardsScanned");
+        boardsOwned++;
+        boardsScanned++;
+        SaveDataInterface.Set("Total_BoardsOwned", boardsOwned);
+        SaveDataInterface.Set("Total_BoardsScanned", boardsScanned);
         GameManager.instance.UpdateStats();
         InventoryManager.instance.SetItemCount(boardEntry.item.id, 1);
         RPGManager.AddStat(RPGStatType.Up, boardEntry.stat_up);
@@ -532,20 +532,20 @@ public class GUIBoardPurchaseScreen : GUIScreenBase
         if (boardEntry.requiresDelivery)
         {
             RPGManager.AddBackOrderedItem(boardEntry);
-            flag = true;
+            isBackOrdered = true;
             DialogGenerator.DoBoardDeliveryDialog(boardEntry);
         }
         else if (bypassDialog)
         {
             EquipBoard(null, goBack: false);
-            flag = false;
+            isBackOrdered = false;
         }
         else
         {
             DoEquipBoardDialog();
         }
         SaveDataInterface.Save();
-        if (flag)
+        if (isBackOrdered)
         {
             GoBack(null);
         }

@@ -151,18 +151,18 @@ public class GUILoadingScreen : GUIScreenBase {
         this.fadeTimer += Time.deltaTime;
         // For example, fadeTime 0.5 after 0.25s gives 0.5. The clamp keeps overshooting frames
         // within 0 to 1.
-        float num = Mathf.Clamp01(this.fadeTimer / this.fadeTime);
+        float fadeAlpha = Mathf.Clamp01(this.fadeTimer / this.fadeTime);
         if (!this.fadingOn)
         {
-            num = 1f - num;
+            fadeAlpha = 1f - fadeAlpha;
         }
-        this.SetAlpha(num);
+        this.SetAlpha(fadeAlpha);
         // A finished fade in leaves the screen enabled at full alpha. Only a fade out disables it.
-        if (this.fadingOn && num >= 1f)
+        if (this.fadingOn && fadeAlpha >= 1f)
         {
             this.isActive = false;
         }
-        else if (!this.fadingOn && num <= 0f)
+        else if (!this.fadingOn && fadeAlpha <= 0f)
         {
             this.isActive = false;
             this.SetEnabled(false);

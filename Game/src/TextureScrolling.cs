@@ -7,13 +7,12 @@ public partial class TextureScrolling : MonoBehaviour {
 	}
 
 	public virtual void Update() {
-        bool b = true;
         var offset = Time.time * scrollSpeed % 1;
-		if (u == b && v == b) {
+		if (u && v) {
             GetComponent<Renderer>().material.SetTextureOffset("_MainTex", new Vector2(offset, offset));
-        } else if (u == b) {
+        } else if (u) {
             GetComponent<Renderer>().material.SetTextureOffset("_MainTex", new Vector2(offset, 0));
-        } else if (v == b) {
+        } else if (v) {
             GetComponent<Renderer>().material.SetTextureOffset("_MainTex", new Vector2(0, offset));
         }
     }
