@@ -665,7 +665,7 @@ public class AnalyticsManager: Saveable
                 // A new session starts only after more than 300 seconds away. After a 400 s pause
                 // SessionStart runs; after a 200 s pause logging goes on into the session data
                 // cleared at pause, and Sessions is not counted again.
-                if (analyticsSettingsData != null && ts.TotalSeconds > (double)sessionIdleTimeLimit)
+                if (analyticsSettingsData != null && ts.TotalSeconds > sessionIdleTimeLimit)
                 {
                     SessionStart();
                 }

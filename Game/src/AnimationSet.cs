@@ -8,7 +8,7 @@ public class AnimationSet : ScriptableObject
 
 	public virtual void AddClip(AnimationClip clip)
 	{
-		if ((UnityEngine.Object)clip != (UnityEngine.Object)null && !animationClips.Contains(clip))
+		if (clip != null && !animationClips.Contains(clip))
 		{
 			animationClips.Add(clip);
 			animationClips.Sort((AnimationClip c1, AnimationClip c2) => c1.name.CompareTo(c2.name));
@@ -19,7 +19,7 @@ public class AnimationSet : ScriptableObject
 	{
 		for (int i = 0; i < animationClips.Count; i++)
 		{
-			if ((UnityEngine.Object)animationClips[i] == (UnityEngine.Object)null)
+			if (animationClips[i] == null)
 			{
 				animationClips.RemoveAt(i);
 				i--;

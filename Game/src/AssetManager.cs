@@ -202,7 +202,7 @@ public class AssetManager : MonoBehaviour {
 				string trans = name.Substring(index + 1);
 				name = name.Substring(0, index);
 				if (assets.ContainsKey(name)) {
-					obj = (assets[name] is GameObject ? (Object)((GameObject)assets[name]).transform : assets[name]) as T;
+					obj = (assets[name] is GameObject ? ((GameObject)assets[name]).transform : assets[name]) as T;
 				}
 				obj = GetAsset(obj, name, typeof(T)) as T;
 

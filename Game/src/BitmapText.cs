@@ -787,7 +787,7 @@ public class BitmapText
                 currentLine.leading = (style.leading == 0f ? font.lineSpacing : style.leading * fontScale.y) + additionalLineLeading;
             }
 
-            float tracking = (float)(style.tracking) * fontSizeScale;
+            float tracking = style.tracking * fontSizeScale;
             float baselineShift = style.baselineShift;
 
             if (character == '\n' || character == '\r')

@@ -238,8 +238,8 @@ public class StickerEntry : EquippableEntry {
 	void StickerClickedCallback (MUIElement element) {
 		StickerEntry entry = element.customData as StickerEntry;
 		
-		bool deselect = GUICustomizeScreen.instance.IsSelectedByActiveSlot((EquippableEntry)this);
-		bool selectedByOtherSlot = GUICustomizeScreen.instance.IsSelectedByOtherSlot((EquippableEntry)this);
+		bool deselect = GUICustomizeScreen.instance.IsSelectedByActiveSlot(this);
+		bool selectedByOtherSlot = GUICustomizeScreen.instance.IsSelectedByOtherSlot(this);
 		bool owned = IsOwned();
 		
 		if (!owned) {

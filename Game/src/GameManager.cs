@@ -1123,7 +1123,7 @@ public class GameManager : MonoBehaviour {
 	}
 	
 	private IEnumerator StartGame_Delayed() {
-		RPGManager.energy -= (int)activeEvent.energy;
+		RPGManager.energy -= activeEvent.energy;
 		AnalyticsManager.SessionStart();
 		AnalyticsManager.LevelStart();
 	
@@ -1750,7 +1750,7 @@ public class GameManager : MonoBehaviour {
 				}
 
 				if(!isCollectiobOwned) {
-					return (DeckShopCollectionEntry)shopData.entries[index];
+					return shopData.entries[index];
 			    }
 
 			}

@@ -561,7 +561,7 @@ public class LineEffect : MonoBehaviour {
 				}
 				break;
 			case CurveType.NewBezier:
-				curvedPoints = SplineUtility.NewBezier(SplineUtility.EaseInQuad, verticesBuffer.GetBufferData(), verticesBuffer.Count, (float)curvePoints, out resultLength);
+				curvedPoints = SplineUtility.NewBezier(SplineUtility.EaseInQuad, verticesBuffer.GetBufferData(), verticesBuffer.Count, curvePoints, out resultLength);
 				break;
 		}
 

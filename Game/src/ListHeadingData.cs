@@ -19,7 +19,7 @@ public class ListHeadingEntry : ListEntryData
 
     protected override Transform CreateIfValid()
     {
-        if (prefab != (AssetManagerRef)null &&
+        if (prefab != null &&
             prefab != (AssetManagerRef)string.Empty)
         {
             return Pool.Instantiate(AssetManager.GetAsset<Transform>(prefab));

@@ -27,7 +27,7 @@ public class MUIDepth
             {
                 _depths = new List<float>();
                 for (int i = 0; i < (int)Depths.NumDepths; i++)
-                    _depths.Add(((float)i + 0.5f) / (int)Depths.NumDepths * 1000f * 0.01f);
+                    _depths.Add((i + 0.5f) / (int)Depths.NumDepths * 1000f * 0.01f);
             }
             return _depths;
         }

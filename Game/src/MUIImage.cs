@@ -524,7 +524,7 @@ public class MUIImage : Replaceable {
 				
 				//only AssetManager keys get this far, t == typeof(string) or AssetManagerRef
 				MUITextureAsset foundTexAsset = null;
-				foundTexAsset = (MUITextureAsset)AssetManager.GetAsset<MUITextureAsset>(stringReplacement);
+				foundTexAsset = AssetManager.GetAsset<MUITextureAsset>(stringReplacement);
 				SetImageTexture(foundTexAsset);
 			}
 		}

@@ -346,7 +346,7 @@ public class MUIList : MUIElement
         if (selectedListElement != null && boundsObject.boundsObjects.Count > 1)
         {
             int moveAmount = boundsObject.boundsObjects.FindIndex(s => s == selectedListElement);
-            Bounds dummyBounds = MUIMultiBounds.GetBoundsFromObject(boundsObject.boundsObjects[moveAmount] as GameObject);
+            Bounds dummyBounds = MUIMultiBounds.GetBoundsFromObject(boundsObject.boundsObjects[moveAmount]);
             if (scrollDirection == MUIListDirection.Horizontal)
             {
                 SetPage(moveAmount);

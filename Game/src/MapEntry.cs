@@ -984,7 +984,7 @@ public class MapEntry : ListEntryData
 	{
 		List<EventInfo>	events				= ProgressionManager.instance.GetEvents(-1, EventCategory.Daily);
 
-		if( (object)GameManager.activeEvent == (object)events[0] )//daily is selected
+		if( GameManager.activeEvent == events[0] )//daily is selected
 		{
 			ProgressionManager.instance.lastDailyStartTime = System.DateTime.Now;
 		}

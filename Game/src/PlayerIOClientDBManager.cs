@@ -287,8 +287,8 @@ public class PlayerIOClientDBManager : MonoBehaviour
         DateTime refDate = Convert.ToDateTime("1/1/1970 0:00:00 AM");
         refDate = refDate.ToUniversalTime().Date;
 
-        int lastWeek = (int)(last.Date - refDate).Days / 7;
-        int nowWeek = (int)(now.Date - refDate).Days / 7;
+        int lastWeek = (last.Date - refDate).Days / 7;
+        int nowWeek = (now.Date - refDate).Days / 7;
 
         if (nowWeek > lastWeek)
         {
@@ -302,8 +302,8 @@ public class PlayerIOClientDBManager : MonoBehaviour
         DateTime refDate = Convert.ToDateTime("1/1/1970 0:00:00 AM");
         refDate = refDate.ToUniversalTime().Date;
 
-        int lastWeek = (int)(GetFirstDayOfWeek(last) - refDate).Days / 7;
-        int nowWeek = (int)(GetFirstDayOfWeek(now) - refDate).Days / 7;
+        int lastWeek = (GetFirstDayOfWeek(last) - refDate).Days / 7;
+        int nowWeek = (GetFirstDayOfWeek(now) - refDate).Days / 7;
 
         if (nowWeek - lastWeek == 0)
         {

@@ -351,8 +351,8 @@ public class PurchaseManager : MonoBehaviour
       }
     }
     
-    int currency = item.baseCurrencyAmount + Mathf.RoundToInt((float)item.baseCurrencyAmount * currencyBonus);
-    int premiumCurrency = item.premiumCurrencyAmount + Mathf.RoundToInt((float)item.premiumCurrencyAmount * currencyBonus);
+    int currency = item.baseCurrencyAmount + Mathf.RoundToInt(item.baseCurrencyAmount * currencyBonus);
+    int premiumCurrency = item.premiumCurrencyAmount + Mathf.RoundToInt(item.premiumCurrencyAmount * currencyBonus);
     
     if (InventoryManager.instance != null)
     {

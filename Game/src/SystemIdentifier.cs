@@ -155,7 +155,7 @@ public class SystemIdentifier : MonoBehaviour
 			{
 				minDpi = ydpi;
 			}
-			float heightInches = (float)Screen.height / minDpi;
+			float heightInches = Screen.height / minDpi;
 			if (heightInches < 4f)
 			{
 				return true;
