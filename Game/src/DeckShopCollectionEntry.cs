@@ -325,7 +325,7 @@ public class DeckShopCollectionEntry : ListEntryData
                 GUIBoardPurchaseScreen.instance.boardEntry = boardToEquip;
                 GUIManager.ChangeScreen(GUIBoardPurchaseScreen.instance, true, true);
             }
-            else if(EquipmentManager.instance.GetSlot(922063207) != boardToEquip.item)
+            else if(EquipmentManager.instance.GetSlot(GameManager.slot_Board) != boardToEquip.item)
             {
                 EquipBoard(null);
             }
@@ -335,7 +335,7 @@ public class DeckShopCollectionEntry : ListEntryData
     private void EquipBoard(MUIElement element)
     {
         SoundManager.PlayOneShot("Character_Equip");
-        EquipmentManager.instance.SetSlot(922063207, boardToEquip.item);
+        EquipmentManager.instance.SetSlot(GameManager.slot_Board, boardToEquip.item);
         GameManager.instance.SetSkateboard(boardToEquip);        
         SaveDataInterface.Save();
     }

@@ -220,7 +220,7 @@ public class GUIBoardPurchaseScreen : GUIScreenBase
     public void EquipBoard(MUIElement elem, bool goBack)
     {
         SoundManager.PlayOneShot("Character_Equip");
-        EquipmentManager.instance.SetSlot(922063207, (int)boardEntry.item);
+        EquipmentManager.instance.SetSlot(GameManager.slot_Board, (int)boardEntry.item);
         GameManager.instance.SetSkateboard(boardEntry);
         SaveDataInterface.Save();
         if (goBack)

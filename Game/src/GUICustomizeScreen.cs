@@ -191,14 +191,14 @@ public class GUICustomizeScreen : GUIScreenBase
 		{
 			case 1:
 			default:
-				EquipmentManager.instance.SetSlot(1543002971, item);
+				EquipmentManager.instance.SetSlot(GameManager.slot_Sticker1, item);
 				break;
 
 			case 2:
-				EquipmentManager.instance.SetSlot(538936711, item);
+				EquipmentManager.instance.SetSlot(GameManager.slot_Sticker2, item);
 				break;
 			case 3:
-				EquipmentManager.instance.SetSlot(529821625, item);
+				EquipmentManager.instance.SetSlot(GameManager.slot_Sticker3, item);
 				break;
 		}
 
@@ -262,11 +262,11 @@ public class GUICustomizeScreen : GUIScreenBase
 		{
 			case 1:
 			default:
-				return EquipmentManager.instance.GetSlot(1543002971) == item;
+				return EquipmentManager.instance.GetSlot(GameManager.slot_Sticker1) == item;
 			case 2:
-				return EquipmentManager.instance.GetSlot(538936711) == item;
+				return EquipmentManager.instance.GetSlot(GameManager.slot_Sticker2) == item;
 			case 3:
-				return EquipmentManager.instance.GetSlot(529821625) == item;
+				return EquipmentManager.instance.GetSlot(GameManager.slot_Sticker3) == item;
 		}
 	}
 
@@ -274,9 +274,9 @@ public class GUICustomizeScreen : GUIScreenBase
 	{
 		switch (slot)
 		{
-			case 1: return EquipmentManager.instance.GetSlot(1543002971);
-			case 2: return EquipmentManager.instance.GetSlot(538936711);
-			case 3: return EquipmentManager.instance.GetSlot(529821625);
+			case 1: return EquipmentManager.instance.GetSlot(GameManager.slot_Sticker1);
+			case 2: return EquipmentManager.instance.GetSlot(GameManager.slot_Sticker2);
+			case 3: return EquipmentManager.instance.GetSlot(GameManager.slot_Sticker3);
 		}
 
 		return -1;

@@ -345,7 +345,7 @@ public class GUIMainMenuScreen : GUIScreenBase
 			justExitedGameplay = false;
 
 			int locationsPlayable = ProgressionManager.instance.GetNumPlayableLocations();
-			int decksOwnedInLocationsPlayable = InventoryManager.instance.GetNumberOfItemsForSlot(922063207);
+			int decksOwnedInLocationsPlayable = InventoryManager.instance.GetNumberOfItemsForSlot(GameManager.slot_Board);
 			text_deckCollectionProgress.SetText(Util.GetLocalizedString(1335080473, decksOwnedInLocationsPlayable.ToString("N0"), (36*locationsPlayable).ToString("N0")));
 
 			GameManager.instance.SetupShellLine(346260994);

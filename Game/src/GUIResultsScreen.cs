@@ -290,7 +290,7 @@ public class GUIResultsScreen : GUIScreenBase
 			}
 
             int numModSlots = ProgressionManager.instance.GetNumPlayableLocations();
-            int numItems = InventoryManager.instance.GetNumberOfItemsForSlot(922063207);
+            int numItems = InventoryManager.instance.GetNumberOfItemsForSlot(GameManager.slot_Board);
             text_deckCollectionProgress.SetText(Util.GetLocalizedString(1335080473, numItems.ToString("N0"), (36*numModSlots).ToString("N0")));
 		}
 		else
