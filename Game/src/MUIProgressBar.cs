@@ -50,8 +50,8 @@ public class MUIProgressBar : Replaceable
         float minPct = 0; // Don't allow small percentages so that borders don't overlap each other.
         Init ();
         if(image.isScale9) {
-            // For example, 9-slice borders of 10 and 10 with a width of 400 give 20 / (400 / .01)
-            // = 0.0005 as the lowest allowed fraction.
+            // The borders are in pixels and the width in units of 100 pixels: for example, borders
+            // of 10 and 10 on a bar 4 units wide give 20 / (4 / .01) = 0.05 as the lowest fraction.
             if (direction == ProgressBarDirection.Right ||
                 direction == ProgressBarDirection.Left) {
                 // sum of horizontal edges (in progress bar percent)
