@@ -376,7 +376,7 @@ public class GUIDeckShopCollectionScreen : GUIScreenBase
 			if (map != null)
 			{
 				isComingSoon = map.comingSoon;
-				isUnlocked = true;
+				isUnlocked = ProgressionManager.instance.IsRuleComplete(map.unlock);
 			}
 
 			return map;

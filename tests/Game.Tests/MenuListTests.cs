@@ -83,6 +83,11 @@ public class MenuListTests
 		Dismiss();
 		GUIDeckShopCollectionScreen shop = GUIDeckShopCollectionScreen.instance;
 		TestData.Click(shop.button_downtown);
+		Assert.True(shop.screen_locked.activeSelf);
+		Assert.False(shop.list.gameObject.activeSelf);
+		ProgressionManager.instance.CompleteRule(318692004); // location2's unlock rule
+		TestData.Click(shop.button_downtown);
+		Assert.False(shop.screen_locked.activeSelf);
 		Transform collection = TestData.ListEntry(shop.list, 0);
 		EquippableEntry board = JsonManager.GetItem<EquippableEntry>(Util.ReferenceToUint("downtown_deck"));
 		int cash = InventoryManager.instance.baseCurrency;
