@@ -127,6 +127,8 @@ public class MUIMultiBounds : MonoBehaviour {
             GeneratedPlugin.DebugLogError("Combining real bounds objects and emulated bounds is not supported");
         }
 
+        Update();
+
         Bounds newTransformedBounds = CalculateBounds(newObject, isVertical, overlapPercent, true);
 
         boundsObjects.Add(newObject);
@@ -330,6 +332,7 @@ public class MUIMultiBounds : MonoBehaviour {
 
     public void Emulate(GameObject prototype, int length, bool isVertical)
     {
+        Update();
         // Drops any previous emulated extent before measuring the new slot against the real
         // objects.
         bounds = trueBounds;

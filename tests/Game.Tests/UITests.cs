@@ -131,5 +131,20 @@ public class ListTests
 		}
 
 		Assert.True(first.transform.position.y > before + 0.3f);
+
+		// Moved, then added to before the next frame: the item still sits just below the last one.
+		go.transform.position += new Vector3(0, 1, 0);
+		GameObject added = new GameObject("Item6");
+		added.AddComponent<BoxCollider>().size = new Vector3(4, 1, 0);
+		list.AddListElement(added);
+		Assert.Equal(list.GetDynamicElement(5).transform.position.y - 1f, added.transform.position.y, 3);
+
+		// Rescaled, then an emulated slot is measured before the next frame: slot 0 sits just below.
+		go.transform.localScale = new Vector3(1, 2, 1);
+		GameObject slot = new GameObject("Slot");
+		slot.AddComponent<BoxCollider>().size = new Vector3(4, 1, 0);
+		list.boundsObject.Emulate(slot, 2, true);
+		list.boundsObject.AddEmulatedBoundsObject(slot, true, 0);
+		Assert.Equal(added.transform.position.y - 1.5f, slot.transform.position.y, 3);
 	}
 }
